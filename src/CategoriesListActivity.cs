@@ -14,7 +14,6 @@ using Android.Widget;
 using Android.Support.V7.App;
 using Android.Graphics.Drawables;
 
-using Bumptech.Glide;
 using Newtonsoft.Json;
 using Android.Support.V7.Widget;
 

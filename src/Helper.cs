@@ -8,7 +8,6 @@ using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Java.Sql;
 
 namespace WallpaperStudio10
 {

@@ -25,7 +25,6 @@ using WallpaperStudio10.ViewModels;
 using Microsoft.WindowsAzure.MobileServices;
 using Gcm.Client;
 using Android.Util;
-using WallpaperStudio10.Services;
 using Android.Preferences;
 
 namespace WallpaperStudio10
@@ -118,7 +117,8 @@ namespace WallpaperStudio10
                 fragment = FragmentManager.GetFragment(savedInstanceState, "mFragment");
                 currentFragment = savedInstanceState.GetInt("currentFragment");
 
-                SetHeaderTitle(currentFragment);
+                // SetHeaderTitle takes the 1-based drawer position, one more than currentFragment.
+                SetHeaderTitle(currentFragment + 1);
             }
             else
             {

@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
 using Refractored.Controls;
-using WallpaperStudio10.Activities;
 using WallpaperStudio10.ViewModels;
 using System.Collections.ObjectModel;
 

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V4.View;
-using Macaw.UIComponents.Views.Animators.Android;
 using Newtonsoft.Json;
 using Refractored.Controls;
 using Android.Content;

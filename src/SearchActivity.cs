@@ -7,7 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
-using Macaw.UIComponents.Views.Animators.Android;
 using Android.Content;
 using Android.Content.Res;
 

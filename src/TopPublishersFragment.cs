@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Views;
 using Android.OS;
 using Android.Content.PM;
-using Macaw.UIComponents.Views.Animators.Android;
 using Android.Graphics;
 using Android.Support.V4.View;
 

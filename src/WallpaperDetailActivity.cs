@@ -223,7 +223,7 @@ namespace WallpaperStudio10
 
 
             //Profile data
-            ProfilePanel.SetBackgroundColor(Common.ColorFromHex(CurrentDetailPackage.Publisher.BgColor));
+            ProfilePanel.SetBackgroundColor(Common.ColorFromHex(CurrentDetailPackage.Publisher.BgColor, 255));
 
             //profile name
             if (CurrentDetailPackage.Publisher.PublisherName == "Private")

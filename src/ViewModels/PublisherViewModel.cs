@@ -1,12 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using WallpaperStudio10.App_Classes;
 using System.ComponentModel;
 
 using System.Collections.ObjectModel;
 using Newtonsoft.Json.Linq;
-using WallpaperStudio10.App_Classes;
 using System.Runtime.CompilerServices;
 
 

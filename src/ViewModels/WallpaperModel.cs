@@ -14,7 +14,6 @@ using System.Net.Http;
 using Android.Graphics;
 using Android.Media;
 using Refractored.Controls;
-using WallpaperStudio10.Library;
 
 namespace WallpaperStudio10.ViewModels
 {

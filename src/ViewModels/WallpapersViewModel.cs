@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json.Linq;
 using Android.Graphics;
-using WallpaperStudio10.App_Classes;
 using System.Runtime.CompilerServices;
 
 
