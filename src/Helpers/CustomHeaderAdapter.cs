@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using Android.Support.Design.Widget;
 
 namespace WallpaperStudio10.Helpers

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using System.Net.Http;
 using Android.Graphics;
-using Android.Media;
 using Refractored.Controls;
 
 namespace WallpaperStudio10.ViewModels

@@ -1,0 +1,212 @@
+// Stand-in for the small Android namespaces the app touches: Android.Util, Android.Net, Android.Provider,
+// Android.Webkit, Android.Text, Android.Manifest and Android.Resource (the platform's ids).
+using System;
+using System.Collections.Generic;
+using Android.App;
+
+namespace Android.Util
+{
+    public interface IAttributeSet : Android.Runtime.IJavaObject
+    {
+        string GetAttributeValue(string namespaceUri, string name);
+    }
+
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public int WidthPixels { get; set; }
+
+        public int HeightPixels { get; set; }
+
+        public float Density { get; set; } = 1f;
+    }
+
+    public static class Log
+    {
+        static int Write(string level, string tag, string msg)
+        {
+            Console.Error.WriteLine($"{level}/{tag}: {msg}");
+            return 0;
+        }
+
+        public static int Verbose(string tag, string msg) => Write("V", tag, msg);
+
+        public static int Debug(string tag, string msg) => Write("D", tag, msg);
+
+        public static int Info(string tag, string msg) => Write("I", tag, msg);
+
+        public static int Warn(string tag, string msg) => Write("W", tag, msg);
+
+        public static int Error(string tag, string msg) => Write("E", tag, msg);
+    }
+}
+
+namespace Android.Net
+{
+    public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
+    {
+        public static Uri Parse(string uriString) => new StringUri(uriString);
+
+        public static Uri FromFile(Java.IO.File file) => new StringUri("file://" + file.AbsolutePath);
+
+        public abstract string Scheme { get; }
+
+        public abstract string Path { get; }
+
+        sealed class StringUri : Uri
+        {
+            readonly string value;
+
+            internal StringUri(string value) { this.value = value; }
+
+            public override string Scheme
+            {
+                get
+                {
+                    int colon = value.IndexOf(':');
+                    return colon > 0 ? value.Substring(0, colon) : null;
+                }
+            }
+
+            public override string Path => System.Uri.TryCreate(value, UriKind.Absolute, out var u)
+                ? System.Uri.UnescapeDataString(u.AbsolutePath) : value;
+
+            public override string ToString() => value;
+
+            public override bool Equals(object obj) => obj is StringUri other && other.value == value;
+
+            public override int GetHashCode() => value.GetHashCode();
+        }
+    }
+}
+
+namespace Android.Provider
+{
+    public static class Settings
+    {
+        public static class Secure
+        {
+            public const string AndroidId = "android_id";
+
+            public static string GetString(Android.Content.ContentResolver resolver, string name) =>
+                name == AndroidId ? Host.AndroidId : null;
+        }
+    }
+}
+
+namespace Android.Webkit
+{
+    public class MimeTypeMap : Java.Lang.Object
+    {
+        static readonly Dictionary<string, string> Types = new Dictionary<string, string>
+        {
+            ["jpg"] = "image/jpeg", ["jpeg"] = "image/jpeg", ["png"] = "image/png", ["txt"] = "text/plain",
+        };
+
+        public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
+
+        public string GetMimeTypeFromExtension(string extension) => Types.GetValueOrDefault(extension?.ToLowerInvariant() ?? "");
+    }
+}
+
+
+namespace Android.Text
+{
+    public enum SpanTypes
+    {
+        ExclusiveExclusive = 33,
+    }
+
+    public interface ISpannable : Java.Lang.ICharSequence
+    {
+        void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
+    }
+
+    public class SpannableString : Java.Lang.Object, ISpannable
+    {
+        readonly string text;
+        readonly List<Java.Lang.Object> spans = new List<Java.Lang.Object>();
+
+        public SpannableString(string source)
+        {
+            text = source ?? "";
+        }
+
+        public int Length() => text.Length;
+
+        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(what);
+
+        // The spans set on the text, for the host to read.
+        public IReadOnlyList<Java.Lang.Object> Spans => spans;
+
+        public override string ToString() => text;
+    }
+
+    public class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
+        {
+            Text = text;
+            Start = start;
+            BeforeCount = beforeCount;
+            AfterCount = afterCount;
+        }
+
+        public IEnumerable<char> Text { get; }
+
+        public int Start { get; }
+
+        public int BeforeCount { get; }
+
+        public int AfterCount { get; }
+    }
+}
+
+namespace Android.Text.Style
+{
+    public class UnderlineSpan : Java.Lang.Object
+    {
+    }
+}
+
+namespace Android.Text.Method
+{
+    public interface IMovementMethod : Android.Runtime.IJavaObject
+    {
+    }
+
+    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
+    {
+        public static IMovementMethod Instance { get; } = new LinkMovementMethod();
+    }
+}
+
+namespace Android
+{
+    public static class Manifest
+    {
+        public static class Permission
+        {
+            public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
+            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
+        }
+    }
+
+    // The platform's own resource ids (android.R).
+    public static class Resource
+    {
+        public static class Id
+        {
+            public const int Message = 16908299;
+            public const int Text1 = 16908308;
+            public const int Content = 16908290;
+            public const int Home = 16908332;
+        }
+
+        public static class Layout
+        {
+            public const int SimpleListItem1 = 17367043;
+            public const int SimpleSpinnerItem = 17367048;
+            public const int SimpleSpinnerDropDownItem = 17367049;
+        }
+    }
+}

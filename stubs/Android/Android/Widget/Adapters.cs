@@ -1,0 +1,284 @@
+// Stand-in for Android.Widget's adapter views (GridView, Spinner) and adapters (BaseAdapter, ArrayAdapter):
+// setting an adapter builds one child per position through GetView.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public interface IAdapter : Android.Runtime.IJavaObject
+    {
+        int Count { get; }
+        Java.Lang.Object GetItem(int position);
+        long GetItemId(int position);
+        View GetView(int position, View convertView, ViewGroup parent);
+    }
+
+    public interface IListAdapter : IAdapter
+    {
+    }
+
+    public interface ISpinnerAdapter : IAdapter
+    {
+    }
+
+    public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
+    {
+        internal event Action Changed;
+
+        public abstract int Count { get; }
+
+        public abstract Java.Lang.Object GetItem(int position);
+
+        public abstract long GetItemId(int position);
+
+        public abstract View GetView(int position, View convertView, ViewGroup parent);
+
+        public void NotifyDataSetChanged() => Changed?.Invoke();
+
+        // The .NET item at a position, for the host to read.
+        internal virtual object ItemAt(int position) => Java.Lang.Object.Unwrap(GetItem(position));
+    }
+
+    public abstract class BaseAdapter<T> : BaseAdapter
+    {
+        public abstract T this[int position] { get; }
+
+        public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.Wrap(this[position]);
+
+        internal override object ItemAt(int position) => this[position];
+    }
+
+    public class ArrayAdapter<T> : BaseAdapter<T>
+    {
+        readonly List<T> items;
+        readonly Context context;
+
+        public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
+        {
+            this.context = context;
+            items = objects.ToList();
+        }
+
+        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : this(context, textViewResourceId, (IList<T>)objects)
+        {
+        }
+
+        public void SetDropDownViewResource(int resource)
+        {
+        }
+
+        public override int Count => items.Count;
+
+        public override T this[int position] => items[position];
+
+        public override long GetItemId(int position) => position;
+
+        public override View GetView(int position, View convertView, ViewGroup parent) =>
+            new TextView(context) { Id = Android.Resource.Id.Text1, Text = items[position]?.ToString() };
+    }
+
+    public abstract class AdapterView : ViewGroup
+    {
+        IAdapter adapter;
+
+        protected AdapterView(Context context) : base(context)
+        {
+        }
+
+        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public event EventHandler<ItemClickEventArgs> ItemClick;
+
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+
+        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
+
+        public int Count => adapter?.Count ?? 0;
+
+        public View GetChildView(int position) => GetChildAt(position);
+
+        internal IAdapter RawAdapter
+        {
+            get => adapter;
+            set
+            {
+                if (adapter is BaseAdapter oldBase)
+                    oldBase.Changed -= Rebuild;
+                adapter = value;
+                if (adapter is BaseAdapter newBase)
+                    newBase.Changed += Rebuild;
+                Rebuild();
+                OnAdapterChanged();
+            }
+        }
+
+        internal virtual void OnAdapterChanged()
+        {
+        }
+
+        void Rebuild()
+        {
+            RemoveAllViews();
+            if (adapter == null)
+                return;
+            for (int i = 0; i < adapter.Count; i++)
+                AddView(adapter.GetView(i, null, this));
+        }
+
+        public bool PerformItemClick(View view, int position, long id)
+        {
+            if (ItemClick == null)
+                return false;
+            ItemClick(this, new ItemClickEventArgs(this, view, position, id));
+            return true;
+        }
+
+        internal void RaiseItemSelected(int position) =>
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, position));
+
+        internal bool RaiseItemLongClick(int position)
+        {
+            if (ItemLongClick == null)
+                return false;
+            var e = new ItemLongClickEventArgs(true, this, GetChildAt(position), position, adapter.GetItemId(position));
+            ItemLongClick(this, e);
+            return e.Handled;
+        }
+
+        public interface IOnItemClickListener : Android.Runtime.IJavaObject
+        {
+            void OnItemClick(AdapterView parent, View view, int position, long id);
+        }
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            {
+                Parent = parent;
+                View = view;
+                Position = position;
+                Id = id;
+            }
+
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+
+        public class ItemSelectedEventArgs : ItemClickEventArgs
+        {
+            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+            }
+        }
+
+        public class ItemLongClickEventArgs : ItemClickEventArgs
+        {
+            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
+        }
+
+        public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
+        {
+            public AdapterContextMenuInfo(View targetView, int position, long id)
+            {
+                TargetView = targetView;
+                Position = position;
+                Id = id;
+            }
+
+            public View TargetView { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+    }
+
+    public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
+    {
+        protected AdapterView(Context context) : base(context)
+        {
+        }
+
+        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public T Adapter
+        {
+            get => (T)RawAdapter;
+            set => RawAdapter = value;
+        }
+    }
+
+    public class GridView : AdapterView<IListAdapter>
+    {
+        public GridView(Context context) : base(context)
+        {
+        }
+
+        public GridView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    // A new non-empty adapter selects position 0; ItemSelected is posted to the looper once the
+    // selection differs from the one last reported, as a layout pass does.
+    public class Spinner : AdapterView<ISpinnerAdapter>
+    {
+        int reported = -1;
+        bool checkPosted;
+
+        public Spinner(Context context) : base(context)
+        {
+        }
+
+        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public int SelectedItemPosition { get; private set; } = -1;
+
+        public Java.Lang.Object SelectedItem =>
+            SelectedItemPosition < 0 || Adapter == null ? null : Adapter.GetItem(SelectedItemPosition);
+
+        public void SetSelection(int position)
+        {
+            SelectedItemPosition = position;
+            PostCheck();
+        }
+
+        internal override void OnAdapterChanged()
+        {
+            reported = -1;
+            SelectedItemPosition = Count > 0 ? 0 : -1;
+            PostCheck();
+        }
+
+        void PostCheck()
+        {
+            if (checkPosted)
+                return;
+            checkPosted = true;
+            SyncContext.Main.Post(() =>
+            {
+                checkPosted = false;
+                if (SelectedItemPosition == reported || SelectedItemPosition < 0)
+                    return;
+                reported = SelectedItemPosition;
+                RaiseItemSelected(SelectedItemPosition);
+            });
+        }
+    }
+}

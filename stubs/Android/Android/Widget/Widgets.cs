@@ -1,0 +1,278 @@
+// Stand-in for Android.Widget: text, buttons, images, layouts, scroll view and toasts.
+using System;
+using Android.App;
+using Android.Content;
+using Android.Graphics.Drawables;
+using Android.Text;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public enum Orientation
+    {
+        Horizontal = 0,
+        Vertical = 1,
+    }
+
+    public class TextView : View
+    {
+        string text = "";
+        Java.Lang.ICharSequence formatted;
+
+        public TextView(Context context) : base(context)
+        {
+        }
+
+        public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        // Every set raises TextChanged, as a TextWatcher sees setText.
+        public string Text
+        {
+            get => text;
+            set
+            {
+                formatted = null;
+                SetText(value ?? "");
+            }
+        }
+
+        public Java.Lang.ICharSequence TextFormatted
+        {
+            get => formatted ?? new Java.Lang.String(text);
+            set
+            {
+                SetText(value?.ToString() ?? "");
+                formatted = value;
+            }
+        }
+
+        void SetText(string value)
+        {
+            int before = text.Length;
+            text = value;
+            TextChanged?.Invoke(this, new TextChangedEventArgs(value, 0, before, value.Length));
+        }
+
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+
+        public GravityFlags Gravity { get; set; }
+
+        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
+    }
+
+    public class EditText : TextView
+    {
+        public EditText(Context context) : base(context)
+        {
+        }
+
+        public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class Button : TextView
+    {
+        public Button(Context context) : base(context)
+        {
+        }
+
+        public Button(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public abstract class CompoundButton : Button
+    {
+        bool isChecked;
+
+        protected CompoundButton(Context context) : base(context)
+        {
+        }
+
+        protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public bool Checked
+        {
+            get => isChecked;
+            set
+            {
+                if (isChecked == value)
+                    return;
+                isChecked = value;
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+            }
+        }
+
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+        public void Toggle() => Checked = !Checked;
+
+        public override bool PerformClick()
+        {
+            Toggle();
+            return base.PerformClick();
+        }
+
+        public class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked)
+            {
+                IsChecked = isChecked;
+            }
+
+            public bool IsChecked { get; }
+        }
+    }
+
+    public class Switch : CompoundButton
+    {
+        public Switch(Context context) : base(context)
+        {
+        }
+
+        public Switch(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class ImageView : View
+    {
+        public ImageView(Context context) : base(context)
+        {
+        }
+
+        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        // What the view shows; its ToString names it (@drawable/name, a bitmap's size or a colour).
+        public Drawable Drawable { get; private set; }
+
+        // The Glide request that last targeted this view; older ones no longer set the image.
+        internal object PendingRequest { get; set; }
+
+        public void SetImageResource(int resId)
+        {
+            PendingRequest = null;
+            Drawable = Drawable.FromResource(resId);
+        }
+
+        public void SetImageDrawable(Drawable drawable)
+        {
+            PendingRequest = null;
+            Drawable = drawable;
+        }
+
+        public void SetImageBitmap(Android.Graphics.Bitmap bm)
+        {
+            PendingRequest = null;
+            Drawable = bm == null ? null : new BitmapDrawable(bm);
+        }
+
+        internal void ShowPlaceholder(Drawable drawable) => Drawable = drawable;
+    }
+
+    public class ImageButton : ImageView
+    {
+        public ImageButton(Context context) : base(context)
+        {
+        }
+
+        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class ProgressBar : View
+    {
+        public ProgressBar(Context context) : base(context)
+        {
+        }
+
+        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class FrameLayout : ViewGroup
+    {
+        public FrameLayout(Context context) : base(context)
+        {
+        }
+
+        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class LinearLayout : ViewGroup
+    {
+        public LinearLayout(Context context) : base(context)
+        {
+        }
+
+        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public Orientation Orientation { get; set; }
+
+        internal override bool StacksVertically => Orientation == Orientation.Vertical;
+    }
+
+    public class RelativeLayout : ViewGroup
+    {
+        public RelativeLayout(Context context) : base(context)
+        {
+        }
+
+        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public class ScrollView : FrameLayout
+    {
+        public ScrollView(Context context) : base(context)
+        {
+        }
+
+        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+    }
+
+    public enum ToastLength
+    {
+        Short = 0,
+        Long = 1,
+    }
+
+    public class Toast : Java.Lang.Object
+    {
+        readonly string text;
+
+        Toast(Context context, string text, ToastLength duration)
+        {
+            this.text = text;
+            Duration = duration;
+            var layout = new LinearLayout(context);
+            layout.AddView(new TextView(context) { Id = Android.Resource.Id.Message, Text = text });
+            View = layout;
+        }
+
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
+
+        public View View { get; set; }
+
+        public ToastLength Duration { get; set; }
+
+        public void Show() => Host.Toasts.Add(text);
+    }
+}

@@ -1,0 +1,375 @@
+// Stand-in for the Android Support Library v7 (AppCompatActivity, its action bar and drawer toggle,
+// Toolbar, RecyclerView, SearchView) and the Design library (TabLayout, Snackbar).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.Res;
+using Android.Support.V4.View;
+using Android.Support.V4.Widget;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Support.V7.App
+{
+    public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
+    {
+        public ActionBar SupportActionBar { get; private set; }
+
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+            SupportActionBar = toolbar == null ? null : new ActionBar(toolbar) { Title = Title };
+        }
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        readonly Android.Support.V7.Widget.Toolbar toolbar;
+
+        internal ActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+            this.toolbar = toolbar;
+        }
+
+        public string Title
+        {
+            get => toolbar.Title;
+            set => toolbar.Title = value;
+        }
+
+        public bool HomeButtonEnabled { get; private set; }
+
+        public bool DisplayHomeAsUpEnabled { get; private set; }
+
+        public void SetHomeButtonEnabled(bool enabled) => HomeButtonEnabled = enabled;
+
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
+    }
+
+    // Ties the action bar's home button to a drawer: the home item opens or closes it.
+    public class ActionBarDrawerToggle : Java.Lang.Object, DrawerLayout.IDrawerListener
+    {
+        readonly DrawerLayout drawerLayout;
+
+        public ActionBarDrawerToggle(Activity activity, DrawerLayout drawerLayout, int openDrawerContentDescRes, int closeDrawerContentDescRes)
+        {
+            this.drawerLayout = drawerLayout;
+        }
+
+        public bool DrawerIndicatorEnabled { get; set; } = true;
+
+        public void SyncState()
+        {
+        }
+
+        public void OnConfigurationChanged(Configuration newConfig)
+        {
+        }
+
+        public bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item == null || item.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled)
+                return false;
+            var drawer = drawerLayout.Drawer;
+            if (drawerLayout.IsDrawerOpen(drawer))
+                drawerLayout.CloseDrawer(drawer);
+            else
+                drawerLayout.OpenDrawer(drawer);
+            return true;
+        }
+
+        public virtual void OnDrawerClosed(View drawerView)
+        {
+        }
+
+        public virtual void OnDrawerOpened(View drawerView)
+        {
+        }
+
+        public virtual void OnDrawerSlide(View drawerView, float slideOffset)
+        {
+        }
+
+        public virtual void OnDrawerStateChanged(int newState)
+        {
+        }
+    }
+}
+
+namespace Android.Support.V7.Widget
+{
+    public class Toolbar : Android.Views.ViewGroup
+    {
+        public Toolbar(Context context) : base(context)
+        {
+        }
+
+        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public string Title { get; set; }
+    }
+
+    // Builds one holder per position as soon as it has an adapter: GetItemViewType, OnCreateViewHolder,
+    // OnBindViewHolder, in that order.
+    public class RecyclerView : Android.Views.ViewGroup
+    {
+        Adapter adapter;
+        LayoutManager layoutManager;
+        readonly List<ViewHolder> holders = new List<ViewHolder>();
+
+        public RecyclerView(Context context) : base(context)
+        {
+        }
+
+        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public Adapter GetAdapter() => adapter;
+
+        public void SetAdapter(Adapter value)
+        {
+            if (adapter != null)
+                adapter.Recycler = null;
+            adapter = value;
+            if (adapter != null)
+                adapter.Recycler = this;
+            Rebuild();
+        }
+
+        public LayoutManager GetLayoutManager() => layoutManager;
+
+        public void SetLayoutManager(LayoutManager value) => layoutManager = value;
+
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.AdapterPosition == position);
+
+        internal void Rebuild()
+        {
+            foreach (var holder in holders)
+                holder.AdapterPosition = -1;
+            holders.Clear();
+            RemoveAllViews();
+            if (adapter == null)
+                return;
+            for (int i = 0; i < adapter.ItemCount; i++)
+            {
+                int type = adapter.GetItemViewType(i);
+                var holder = adapter.OnCreateViewHolder(this, type);
+                holder.ItemViewType = type;
+                holder.AdapterPosition = i;
+                adapter.OnBindViewHolder(holder, i);
+                holders.Add(holder);
+                AddView(holder.ItemView);
+            }
+        }
+
+        public abstract class Adapter : Java.Lang.Object
+        {
+            internal RecyclerView Recycler { get; set; }
+
+            public abstract int ItemCount { get; }
+
+            public abstract ViewHolder OnCreateViewHolder(Android.Views.ViewGroup parent, int viewType);
+
+            public abstract void OnBindViewHolder(ViewHolder holder, int position);
+
+            public virtual int GetItemViewType(int position) => 0;
+
+            public virtual long GetItemId(int position) => -1;
+
+            public void NotifyDataSetChanged() => Recycler?.Rebuild();
+        }
+
+        public abstract class ViewHolder : Java.Lang.Object
+        {
+            protected ViewHolder(View itemView)
+            {
+                ItemView = itemView ?? throw new ArgumentNullException(nameof(itemView));
+            }
+
+            public View ItemView { get; }
+
+            public int AdapterPosition { get; internal set; } = -1;
+
+            public int LayoutPosition => AdapterPosition;
+
+            public int ItemViewType { get; internal set; }
+        }
+
+        public abstract class LayoutManager : Java.Lang.Object
+        {
+        }
+    }
+
+    public class LinearLayoutManager : RecyclerView.LayoutManager
+    {
+        public const int Horizontal = 0;
+        public const int Vertical = 1;
+
+        public LinearLayoutManager(Context context) : this(context, Vertical, false)
+        {
+        }
+
+        public LinearLayoutManager(Context context, int orientation, bool reverseLayout)
+        {
+            Orientation = orientation;
+            ReverseLayout = reverseLayout;
+        }
+
+        public int Orientation { get; set; }
+
+        public bool ReverseLayout { get; set; }
+    }
+
+    public class SearchView : Android.Widget.LinearLayout
+    {
+        public SearchView(Context context) : base(context)
+        {
+        }
+
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public string Query { get; private set; } = "";
+
+        public bool Iconified { get; private set; } = true;
+
+        public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
+
+        public void SetQuery(string query, bool submit)
+        {
+            Query = query ?? "";
+            if (submit)
+                QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+        }
+
+        public void ClearFocus()
+        {
+        }
+
+        public void OnActionViewCollapsed()
+        {
+            Query = "";
+            Iconified = true;
+        }
+
+        public void OnActionViewExpanded() => Iconified = false;
+
+        public class QueryTextSubmitEventArgs : EventArgs
+        {
+            public QueryTextSubmitEventArgs(bool handled, string query)
+            {
+                Handled = handled;
+                Query = query;
+            }
+
+            public bool Handled { get; set; }
+
+            public string Query { get; }
+        }
+    }
+}
+
+namespace Android.Support.Design.Widget
+{
+    // Tabs made from a ViewPager's adapter (one per page, titled by GetPageTitleFormatted).
+    public class TabLayout : Android.Widget.FrameLayout
+    {
+        readonly List<Tab> tabs = new List<Tab>();
+        ViewPager pager;
+
+        public TabLayout(Context context) : base(context)
+        {
+        }
+
+        public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        public int TabCount => tabs.Count;
+
+        public int SelectedTabPosition => pager?.CurrentItem ?? -1;
+
+        public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
+
+        public void SetupWithViewPager(ViewPager viewPager)
+        {
+            pager = viewPager;
+            Populate();
+            pager.AdapterChanged += Populate;
+        }
+
+        void Populate()
+        {
+            tabs.Clear();
+            var adapter = pager.Adapter;
+            for (int i = 0; adapter != null && i < adapter.Count; i++)
+                tabs.Add(new Tab(this, i, adapter.GetPageTitleFormatted(i)?.ToString()));
+        }
+
+        public class Tab : Java.Lang.Object
+        {
+            readonly TabLayout parent;
+
+            internal Tab(TabLayout parent, int position, string text)
+            {
+                this.parent = parent;
+                Position = position;
+                Text = text;
+            }
+
+            public int Position { get; }
+
+            public string Text { get; }
+
+            public bool IsSelected => parent.SelectedTabPosition == Position;
+
+            public void Select() => parent.pager.SetCurrentItem(Position, true);
+        }
+    }
+
+    public class Snackbar : Java.Lang.Object
+    {
+        public const int LengthIndefinite = -2;
+        public const int LengthShort = -1;
+        public const int LengthLong = 0;
+
+        Action<View> action;
+
+        Snackbar(View view, string text, int duration)
+        {
+            View = view;
+            Text = text;
+            Duration = duration;
+        }
+
+        public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
+
+        public View View { get; }
+
+        public string Text { get; }
+
+        public int Duration { get; }
+
+        public string ActionText { get; private set; }
+
+        public Snackbar SetAction(string text, Action<View> listener)
+        {
+            ActionText = text;
+            action = listener;
+            return this;
+        }
+
+        public void Show() => Host.Snackbars.Add(this);
+
+        internal void PerformAction()
+        {
+            Host.Snackbars.Remove(this);
+            action?.Invoke(View);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+// Test fixture: starts the server stand-in once, points the app's proxy and certificate settings
+// at it, and gives each test a fresh HOME, host and App.ViewModel before launching MainActivity.
+using System.Reflection;
+using System.Runtime.InteropServices;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using WallpaperStudio10;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WallpaperStudio10.Tests
+{
+    public abstract class AppTest : IDisposable
+    {
+        protected static readonly int Port;
+
+        [DllImport("libc")]
+        static extern int setenv(string name, string value, int overwrite);
+
+        static AppTest()
+        {
+            int port = Port = Backend.BackendServer.StartAsync(0).GetAwaiter().GetResult();
+            // .NET reads SSL_CERT_FILE natively, so it goes into the process environment itself.
+            setenv("SSL_CERT_FILE", Backend.BackendServer.CertificatePath, 1);
+            Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + port);
+            Environment.SetEnvironmentVariable("HTTPS_PROXY", "http://127.0.0.1:" + port);
+        }
+
+        protected readonly string Home;
+
+        protected AppTest()
+        {
+            Home = Directory.CreateTempSubdirectory("ws10-").FullName;
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Host.Reset();
+            typeof(App).GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        public void Dispose()
+        {
+            Host.Reset();
+            Directory.Delete(Home, true);
+        }
+
+        protected static T Find<T>(int id) where T : View => Host.Find<T>(id);
+
+        protected static string Text(int id) => Find<TextView>(id).Text;
+
+        /// <summary>Launches MainActivity and, for a position above 1, picks that drawer entry.</summary>
+        protected static void Open(int drawerPosition)
+        {
+            Host.Launch();
+            if (drawerPosition > 1)
+                Host.TapItem(Find<Android.Support.V7.Widget.RecyclerView>(Resource.Id.mainNavigationLinks), drawerPosition);
+        }
+    }
+}
