@@ -114,6 +114,8 @@ namespace Android.App
         {
             activityType ??= AppResources.AppAssembly.GetTypes().First(t =>
                 typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            // The app's files folder (MyDocuments, as Xamarin maps it) exists before the app starts.
+            System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments, System.Environment.SpecialFolderOption.Create);
             var intent = new Intent(Application.Context, activityType).SetAction(Intent.ActionMain).AddFlags(ActivityFlags.NewTask);
             Run(() => Application.Context.StartActivity(intent));
             return Top;

@@ -84,7 +84,8 @@ namespace Android.OS
 
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Host.StorageRoot);
 
+        // A device's storage holds its standard public folders (Pictures, Download…) from the start.
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
-            new Java.IO.File(System.IO.Path.Combine(Host.StorageRoot, type));
+            new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Host.StorageRoot, type)).FullName);
     }
 }
