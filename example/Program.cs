@@ -14,7 +14,7 @@ Directory.CreateDirectory(home);
 Environment.SetEnvironmentVariable("HOME", home);
 Console.WriteLine($"app data folder: {home}");
 
-int toastsShown = 0, intentsShown = 0;
+int toastsShown = 0, intentsShown = 0, snackbarsShown = 0;
 var notificationsShown = new Dictionary<int, Notification>();
 Do(() => Host.Launch());
 Print();
@@ -47,6 +47,7 @@ while ((line = Console.ReadLine()) != null)
                 rotate | back | print | quit
                 result ok|canceled        answer the chooser the app started for a result
                 deny on|off               refuse (or grant) the permissions the app asks for
+                snackbar                  tap the action of the last snackbar
                 push TITLE | MESSAGE      a push message arrives (MESSAGE may be empty)
                 notification N            tap notification N
                 """);
@@ -106,6 +107,9 @@ while ((line = Console.ReadLine()) != null)
             if (parts.Length > 1 && parts[1].Trim() != "")
                 message.PutExtra("message", parts[1].Trim());
             Do(() => Host.SendBroadcast(message));
+            break;
+        case "snackbar":
+            Do(Host.TapSnackbarAction);
             break;
         case "notification":
             Do(() => Host.TapNotification(int.Parse(Arg(1))));
@@ -182,6 +186,9 @@ void Print()
     foreach (var toast in Host.Toasts.Skip(toastsShown))
         Console.WriteLine($"toast: {toast}");
     toastsShown = Host.Toasts.Count;
+    foreach (var bar in Host.Snackbars.Skip(snackbarsShown))
+        Console.WriteLine($"snackbar: {bar.Text} [{bar.ActionText}]");
+    snackbarsShown = Host.Snackbars.Count;
     foreach (var intent in Host.SentIntents.Skip(intentsShown))
         Console.WriteLine($"sent outside the app: {DescribeIntent(intent)}");
     intentsShown = Host.SentIntents.Count;

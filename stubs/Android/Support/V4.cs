@@ -45,7 +45,8 @@ namespace Android.Support.V4.App
 
     public static class ActivityCompat
     {
-        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) => false;
+        public static bool ShouldShowRequestPermissionRationale(Activity activity, string permission) =>
+            Android.App.Host.Refused.Contains(permission);
 
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode) =>
             Android.App.Host.RequestPermissions(activity, permissions, requestCode);

@@ -92,6 +92,7 @@ namespace Android.App
                 Broadcasts.Clear();
                 Notifications.Clear();
                 Grants.Clear();
+                Refused.Clear();
                 ContextMenu = null;
                 contextMenuActivity = null;
                 PreferenceManager.Default.Values.Clear();
@@ -433,6 +434,9 @@ namespace Android.App
 
         static readonly string[] DangerousPermissions = { Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage };
 
+        // Permissions the user has refused once: the app is then told to show its rationale.
+        internal static readonly HashSet<string> Refused = new HashSet<string>();
+
         internal static Permission CheckPermission(string permission) =>
             !DangerousPermissions.Contains(permission) || Grants.Contains(permission) ? Permission.Granted : Permission.Denied;
 
@@ -441,6 +445,8 @@ namespace Android.App
             {
                 if (!DenyPermissions)
                     Grants.UnionWith(permissions);
+                else
+                    Refused.UnionWith(permissions);
                 activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(CheckPermission).ToArray());
             });
     }
