@@ -55,6 +55,9 @@ namespace Android.App
 
         public static List<string> Toasts { get; } = new List<string>();
 
+        // The last toast shown, with its view (for example its text's alignment).
+        public static Toast LastToast { get; internal set; }
+
         public static List<Snackbar> Snackbars { get; } = new List<Snackbar>();
 
         // Implicit intents the app sent outside itself, in order.
@@ -87,6 +90,7 @@ namespace Android.App
                 stack.Clear();
                 Dialogs.Clear();
                 Toasts.Clear();
+                LastToast = null;
                 Snackbars.Clear();
                 SentIntents.Clear();
                 Broadcasts.Clear();

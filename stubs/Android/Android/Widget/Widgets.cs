@@ -273,6 +273,10 @@ namespace Android.Widget
 
         public ToastLength Duration { get; set; }
 
-        public void Show() => Host.Toasts.Add(text);
+        public void Show()
+        {
+            Host.Toasts.Add(text);
+            Host.LastToast = this;
+        }
     }
 }
