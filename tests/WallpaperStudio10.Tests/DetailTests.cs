@@ -185,8 +185,11 @@ namespace WallpaperStudio10.Tests
             Assert.Equal("The required permsission was not granted.", Host.Toasts.Last());
             Assert.False(File.Exists(Picture(6)));
 
+            // Once refused, the app explains why in a snackbar whose OK asks again.
             Host.DenyPermissions = false;
             Host.ChooseOptionsItem(Resource.Id.detailSaveMenuItem);
+            Assert.False(File.Exists(Picture(6)));
+            Host.TapSnackbarAction();
 
             AssertPng(Picture(6), 160);
             Assert.Contains(Host.Broadcasts, i => i.Action == Intent.ActionMediaScannerScanFile && i.Data.Path == Picture(6));
