@@ -34,6 +34,8 @@ namespace WallpaperStudio10.Tests
         {
             Home = Directory.CreateTempSubdirectory("ws10-").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
+            // .NET on Linux puts MyDocuments at $XDG_DOCUMENTS_DIR, else $HOME/Documents if it exists, else "".
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Home);
             Host.Reset();
             typeof(App).GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
