@@ -207,6 +207,8 @@ static void PrintView(View view, int depth)
         var text = view switch
         {
             CompoundButton c => $" \"{c.Text}\" {(c.Checked ? "on" : "off")}",
+            TabLayout tabs => " " + string.Join(" | ", Enumerable.Range(0, tabs.TabCount)
+                .Select(i => (i == tabs.SelectedTabPosition ? "*" : "") + tabs.GetTabAt(i).Text)),
             TextView t => $" \"{t.Text}\"",
             ImageView i => $" {i.Drawable}",
             _ => ""

@@ -20,8 +20,6 @@ namespace Java.IO
 
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
 
-        public bool IsDirectory => Directory.Exists(Path);
-
         public bool Mkdir()
         {
             var parent = System.IO.Path.GetDirectoryName(AbsolutePath);

@@ -52,8 +52,6 @@ namespace Microsoft.WindowsAzure.MobileServices
             return Task.FromResult(CurrentUser);
         }
 
-        public void Logout() => CurrentUser = null;
-
         // Re-implements the formatting interfaces too, as string interpolation formats through them.
         sealed class AppUri : Uri, ISpanFormattable
         {

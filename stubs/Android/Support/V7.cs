@@ -128,8 +128,6 @@ namespace Android.Support.V7.Widget
         {
         }
 
-        public Adapter GetAdapter() => adapter;
-
         public void SetAdapter(Adapter value)
         {
             if (adapter != null)
@@ -139,8 +137,6 @@ namespace Android.Support.V7.Widget
                 adapter.Recycler = this;
             Rebuild();
         }
-
-        public LayoutManager GetLayoutManager() => layoutManager;
 
         public void SetLayoutManager(LayoutManager value) => layoutManager = value;
 
@@ -193,8 +189,6 @@ namespace Android.Support.V7.Widget
             public View ItemView { get; }
 
             public int AdapterPosition { get; internal set; } = -1;
-
-            public int LayoutPosition => AdapterPosition;
 
             public int ItemViewType { get; internal set; }
         }
@@ -256,8 +250,6 @@ namespace Android.Support.V7.Widget
             Query = "";
             Iconified = true;
         }
-
-        public void OnActionViewExpanded() => Iconified = false;
 
         public class QueryTextSubmitEventArgs : EventArgs
         {
@@ -326,8 +318,6 @@ namespace Android.Support.Design.Widget
 
             public string Text { get; }
 
-            public bool IsSelected => parent.SelectedTabPosition == Position;
-
             public void Select() => parent.pager.SetCurrentItem(Position, true);
         }
     }
@@ -335,8 +325,6 @@ namespace Android.Support.Design.Widget
     public class Snackbar : Java.Lang.Object
     {
         public const int LengthIndefinite = -2;
-        public const int LengthShort = -1;
-        public const int LengthLong = 0;
 
         Action<View> action;
 

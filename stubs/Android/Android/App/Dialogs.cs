@@ -124,8 +124,6 @@ namespace Android.App
 
         public int SelectedNavigationIndex { get; private set; } = -1;
 
-        public int TabCount => tabs.Count;
-
         public Tab GetTabAt(int index) => tabs[index];
 
         public Tab NewTab() => new Tab(this);

@@ -40,10 +40,6 @@ namespace Android.App
 
         public View View { get; private set; }
 
-        public bool IsAdded => Manager != null;
-
-        public bool IsResumed => State == 3;
-
         public bool HasOptionsMenu { get; private set; }
 
         public void SetHasOptionsMenu(bool hasMenu)
@@ -204,8 +200,6 @@ namespace Android.App
                 throw new InvalidOperationException($"Fragment no longer exists for key {key}: index {index}");
             return added[index];
         }
-
-        public bool ExecutePendingTransactions() => ExecutePending();
 
         internal void Enqueue(FragmentTransaction transaction)
         {

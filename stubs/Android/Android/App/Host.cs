@@ -212,8 +212,6 @@ namespace Android.App
             ContextMenu = null;
             Run(() =>
             {
-                if (list.RaiseItemLongClick(position))
-                    return;
                 var owner = list.ContextMenuOwner ?? throw new InvalidOperationException($"{IdName(list.Id)} is not registered for a context menu.");
                 var info = new AdapterView.AdapterContextMenuInfo(list.GetChildAt(position), position, list.RawAdapter.GetItemId(position));
                 var menu = new Menu { MenuInfo = info };

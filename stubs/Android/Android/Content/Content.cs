@@ -46,19 +46,6 @@ namespace Android.Content
     {
     }
 
-    public class ComponentName : Java.Lang.Object
-    {
-        public ComponentName(string pkg, string cls)
-        {
-            PackageName = pkg;
-            ClassName = cls;
-        }
-
-        public string PackageName { get; }
-
-        public string ClassName { get; }
-    }
-
     [Flags]
     public enum ActivityFlags
     {
@@ -109,8 +96,6 @@ namespace Android.Content
         // The activity, service or receiver class an explicit intent names.
         internal Type ComponentType { get; set; }
 
-        public ComponentName Component =>
-            ComponentType == null ? null : new ComponentName(AppResources.PackageName, ComponentType.FullName);
 
         public string Action { get; set; }
 
@@ -199,8 +184,6 @@ namespace Android.Content
         public string[] GetStringArrayExtra(string name) => extras?.Map.GetValueOrDefault(name) as string[];
 
         public int GetIntExtra(string name, int defaultValue) => extras?.Map.GetValueOrDefault(name) is int i ? i : defaultValue;
-
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras?.Map.GetValueOrDefault(name) is bool b ? b : defaultValue;
 
         public Java.Lang.Object GetParcelableExtra(string name) => extras?.Map.GetValueOrDefault(name) as Java.Lang.Object;
 

@@ -16,8 +16,6 @@ namespace Android.Util
         public int WidthPixels { get; set; }
 
         public int HeightPixels { get; set; }
-
-        public float Density { get; set; } = 1f;
     }
 
     public static class Log
@@ -29,8 +27,6 @@ namespace Android.Util
         }
 
         public static int Verbose(string tag, string msg) => Write("V", tag, msg);
-
-        public static int Debug(string tag, string msg) => Write("D", tag, msg);
 
         public static int Info(string tag, string msg) => Write("I", tag, msg);
 
@@ -135,8 +131,6 @@ namespace Android.Text
 
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(what);
 
-        // The spans set on the text, for the host to read.
-        public IReadOnlyList<Java.Lang.Object> Spans => spans;
 
         public override string ToString() => text;
     }
@@ -204,8 +198,6 @@ namespace Android
 
         public static class Layout
         {
-            public const int SimpleListItem1 = 17367043;
-            public const int SimpleSpinnerItem = 17367048;
             public const int SimpleSpinnerDropDownItem = 17367049;
         }
     }

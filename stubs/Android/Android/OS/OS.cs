@@ -80,10 +80,6 @@ namespace Android.OS
     {
         public static string DirectoryPictures => "Pictures";
 
-        public static string DirectoryDownloads => "Download";
-
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Host.StorageRoot);
-
         // A device's storage holds its standard public folders (Pictures, Download…) from the start.
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
             new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Host.StorageRoot, type)).FullName);

@@ -54,8 +54,6 @@ namespace Android.Views
 
         public bool Enabled { get; set; } = true;
 
-        public bool Clickable { get; set; }
-
         public IViewParent Parent { get; internal set; }
 
         public ViewGroup.LayoutParams LayoutParameters
@@ -65,8 +63,6 @@ namespace Android.Views
         }
 
         public Drawable Background { get; set; }
-
-        public float TranslationX { get; set; }
 
         public float TranslationY { get; set; }
 
@@ -84,13 +80,9 @@ namespace Android.Views
 
         public int ScrollX => scrollX;
 
-        public int ScrollY => scrollY;
-
         public Android.OS.IBinder WindowToken { get; } = new Android.OS.Binder();
 
         public event EventHandler Click;
-
-        public event EventHandler<LongClickEventArgs> LongClick;
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -108,15 +100,6 @@ namespace Android.Views
                 return false;
             Click(this, EventArgs.Empty);
             return true;
-        }
-
-        public virtual bool PerformLongClick()
-        {
-            if (LongClick == null)
-                return false;
-            var e = new LongClickEventArgs(true);
-            LongClick(this, e);
-            return e.Handled;
         }
 
         // Explicit height in the layout parameters, else what the content needs.
@@ -151,16 +134,6 @@ namespace Android.Views
 
         // The activity or fragment that registered this view for a context menu.
         internal object ContextMenuOwner { get; set; }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled)
-            {
-                Handled = handled;
-            }
-
-            public bool Handled { get; set; }
-        }
     }
 
     public class ViewGroup : View, IViewParent

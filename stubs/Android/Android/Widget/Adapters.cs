@@ -98,11 +98,7 @@ namespace Android.Widget
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
-
         public int Count => adapter?.Count ?? 0;
-
-        public View GetChildView(int position) => GetChildAt(position);
 
         internal IAdapter RawAdapter
         {
@@ -143,15 +139,6 @@ namespace Android.Widget
         internal void RaiseItemSelected(int position) =>
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, position));
 
-        internal bool RaiseItemLongClick(int position)
-        {
-            if (ItemLongClick == null)
-                return false;
-            var e = new ItemLongClickEventArgs(true, this, GetChildAt(position), position, adapter.GetItemId(position));
-            ItemLongClick(this, e);
-            return e.Handled;
-        }
-
         public interface IOnItemClickListener : Android.Runtime.IJavaObject
         {
             void OnItemClick(AdapterView parent, View view, int position, long id);
@@ -178,16 +165,6 @@ namespace Android.Widget
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
             {
             }
-        }
-
-        public class ItemLongClickEventArgs : ItemClickEventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
-            {
-                Handled = handled;
-            }
-
-            public bool Handled { get; set; }
         }
 
         public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
