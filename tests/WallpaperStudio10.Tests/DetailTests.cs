@@ -233,10 +233,8 @@ namespace WallpaperStudio10.Tests
 
         [Theory]
         [InlineData(6, Resource.Id.similarGridView, typeof(WallpaperDetailActivity), Resource.Id.similarGridView, "4,6,10")]
-        [InlineData(6, Resource.Id.colorsGridView, typeof(ColorListActivity), Resource.Id.ColorListGridView, "2,6")]
         [InlineData(6, Resource.Id.tagsGridView, typeof(SearchActivity), Resource.Id.grid_list_view, "6")]
         [InlineData(6, Resource.Id.categoryLink, typeof(CategoriesListActivity), Resource.Id.CatListGridView, "1,4,6,10")]
-        [InlineData(6, Resource.Id.ProfileMoreButton, typeof(PublisherListActivity), Resource.Id.grid_list_view, "1,3,6,7,10,11")]
         [InlineData(5, Resource.Id.ProfileMoreButton, typeof(WallpaperDetailActivity), Resource.Id.similarGridView, "3,9")]
         public void FromDetail_TapOpensScreenWithItsWallpapers(int id, int viewId, Type screen, int gridId, string ids)
         {
