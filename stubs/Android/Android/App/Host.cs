@@ -213,7 +213,7 @@ namespace Android.App
             Run(() =>
             {
                 var owner = list.ContextMenuOwner ?? throw new InvalidOperationException($"{IdName(list.Id)} is not registered for a context menu.");
-                var info = new AdapterView.AdapterContextMenuInfo(list.GetChildAt(position), position, list.RawAdapter.GetItemId(position));
+                var info = new AdapterView.AdapterContextMenuInfo(position);
                 var menu = new Menu { MenuInfo = info };
                 if (owner is Activity activity)
                 {

@@ -132,12 +132,12 @@ namespace Android.Widget
         {
             if (ItemClick == null)
                 return false;
-            ItemClick(this, new ItemClickEventArgs(this, view, position, id));
+            ItemClick(this, new ItemClickEventArgs(position));
             return true;
         }
 
         internal void RaiseItemSelected(int position) =>
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, position));
+            ItemSelected?.Invoke(this, new ItemSelectedEventArgs(position));
 
         public interface IOnItemClickListener : Android.Runtime.IJavaObject
         {
@@ -146,39 +146,29 @@ namespace Android.Widget
 
         public class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+            public ItemClickEventArgs(int position)
             {
-                Parent = parent;
-                View = view;
                 Position = position;
-                Id = id;
             }
 
-            public AdapterView Parent { get; }
-            public View View { get; }
             public int Position { get; }
-            public long Id { get; }
         }
 
         public class ItemSelectedEventArgs : ItemClickEventArgs
         {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id)
+            public ItemSelectedEventArgs(int position) : base(position)
             {
             }
         }
 
         public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
         {
-            public AdapterContextMenuInfo(View targetView, int position, long id)
+            public AdapterContextMenuInfo(int position)
             {
-                TargetView = targetView;
                 Position = position;
-                Id = id;
             }
 
-            public View TargetView { get; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 
