@@ -58,8 +58,7 @@ namespace Gcm.Client
     {
         public override void OnReceive(Context context, Intent intent)
         {
-            var service = Activator.CreateInstance<TService>();
-            service.Handle(context, intent);
+            Activator.CreateInstance<TService>().Handle(intent);
         }
     }
 
@@ -67,12 +66,9 @@ namespace Gcm.Client
     {
         protected GcmServiceBase(params string[] senderIds)
         {
-            SenderIds = senderIds;
         }
 
-        public string[] SenderIds { get; }
-
-        internal void Handle(Context context, Intent intent) => OnHandleIntent(intent);
+        internal void Handle(Intent intent) => OnHandleIntent(intent);
 
         protected override void OnHandleIntent(Intent intent)
         {

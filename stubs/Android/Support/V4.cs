@@ -182,7 +182,7 @@ namespace Android.Support.V4.View
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
-            if (adapter == null || item < 0 || item >= adapter.Count || item == CurrentItem)
+            if (item == CurrentItem)
                 return;
             CurrentItem = item;
             foreach (var listener in listeners.ToArray())
@@ -191,21 +191,11 @@ namespace Android.Support.V4.View
 
         public interface IOnPageChangeListener : Android.Runtime.IJavaObject
         {
-            void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
-            void OnPageScrollStateChanged(int state);
             void OnPageSelected(int position);
         }
 
         public class SimpleOnPageChangeListener : Java.Lang.Object, IOnPageChangeListener
         {
-            public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
-            {
-            }
-
-            public virtual void OnPageScrollStateChanged(int state)
-            {
-            }
-
             public virtual void OnPageSelected(int position)
             {
             }
@@ -218,7 +208,6 @@ namespace Android.Support.V4.Widget
     public class DrawerLayout : Android.Views.ViewGroup
     {
         readonly HashSet<Android.Views.View> open = new HashSet<Android.Views.View>();
-        readonly List<IDrawerListener> listeners = new List<IDrawerListener>();
 
         public DrawerLayout(Context context) : base(context)
         {
@@ -231,30 +220,19 @@ namespace Android.Support.V4.Widget
         // The drawer is the last child (the one with layout_gravity start).
         internal Android.Views.View Drawer => GetChildAt(ChildCount - 1);
 
-        public void AddDrawerListener(IDrawerListener listener) => listeners.Add(listener);
+        // The toggle, the one listener, has nothing to do on a drawer's move.
+        public void AddDrawerListener(IDrawerListener listener)
+        {
+        }
 
         public bool IsDrawerOpen(Android.Views.View drawerView) => open.Contains(drawerView);
 
-        public void OpenDrawer(Android.Views.View drawerView)
-        {
-            if (open.Add(drawerView))
-                foreach (var listener in listeners.ToArray())
-                    listener.OnDrawerOpened(drawerView);
-        }
+        public void OpenDrawer(Android.Views.View drawerView) => open.Add(drawerView);
 
-        public void CloseDrawer(Android.Views.View drawerView)
-        {
-            if (open.Remove(drawerView))
-                foreach (var listener in listeners.ToArray())
-                    listener.OnDrawerClosed(drawerView);
-        }
+        public void CloseDrawer(Android.Views.View drawerView) => open.Remove(drawerView);
 
         public interface IDrawerListener : Android.Runtime.IJavaObject
         {
-            void OnDrawerClosed(Android.Views.View drawerView);
-            void OnDrawerOpened(Android.Views.View drawerView);
-            void OnDrawerSlide(Android.Views.View drawerView, float slideOffset);
-            void OnDrawerStateChanged(int newState);
         }
     }
 }

@@ -38,13 +38,13 @@ namespace Android.Support.V7.App
             set => toolbar.Title = value;
         }
 
-        public bool HomeButtonEnabled { get; private set; }
+        public void SetHomeButtonEnabled(bool enabled)
+        {
+        }
 
-        public bool DisplayHomeAsUpEnabled { get; private set; }
-
-        public void SetHomeButtonEnabled(bool enabled) => HomeButtonEnabled = enabled;
-
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUpEnabled = showHomeAsUp;
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
+        {
+        }
     }
 
     // Ties the action bar's home button to a drawer: the home item opens or closes it.
@@ -57,8 +57,6 @@ namespace Android.Support.V7.App
             this.drawerLayout = drawerLayout;
         }
 
-        public bool DrawerIndicatorEnabled { get; set; } = true;
-
         public void SyncState()
         {
         }
@@ -69,7 +67,7 @@ namespace Android.Support.V7.App
 
         public bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item == null || item.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled)
+            if (item.ItemId != Android.Resource.Id.Home)
                 return false;
             var drawer = drawerLayout.Drawer;
             if (drawerLayout.IsDrawerOpen(drawer))
@@ -77,22 +75,6 @@ namespace Android.Support.V7.App
             else
                 drawerLayout.OpenDrawer(drawer);
             return true;
-        }
-
-        public virtual void OnDrawerClosed(View drawerView)
-        {
-        }
-
-        public virtual void OnDrawerOpened(View drawerView)
-        {
-        }
-
-        public virtual void OnDrawerSlide(View drawerView, float slideOffset)
-        {
-        }
-
-        public virtual void OnDrawerStateChanged(int newState)
-        {
         }
     }
 }
@@ -117,7 +99,6 @@ namespace Android.Support.V7.Widget
     public class RecyclerView : Android.Views.ViewGroup
     {
         Adapter adapter;
-        LayoutManager layoutManager;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
 
         public RecyclerView(Context context) : base(context)
@@ -138,7 +119,9 @@ namespace Android.Support.V7.Widget
             Rebuild();
         }
 
-        public void SetLayoutManager(LayoutManager value) => layoutManager = value;
+        public void SetLayoutManager(LayoutManager value)
+        {
+        }
 
         public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.AdapterPosition == position);
 
@@ -154,7 +137,6 @@ namespace Android.Support.V7.Widget
             {
                 int type = adapter.GetItemViewType(i);
                 var holder = adapter.OnCreateViewHolder(this, type);
-                holder.ItemViewType = type;
                 holder.AdapterPosition = i;
                 adapter.OnBindViewHolder(holder, i);
                 holders.Add(holder);
@@ -174,8 +156,6 @@ namespace Android.Support.V7.Widget
 
             public virtual int GetItemViewType(int position) => 0;
 
-            public virtual long GetItemId(int position) => -1;
-
             public void NotifyDataSetChanged() => Recycler?.Rebuild();
         }
 
@@ -183,14 +163,12 @@ namespace Android.Support.V7.Widget
         {
             protected ViewHolder(View itemView)
             {
-                ItemView = itemView ?? throw new ArgumentNullException(nameof(itemView));
+                ItemView = itemView;
             }
 
             public View ItemView { get; }
 
             public int AdapterPosition { get; internal set; } = -1;
-
-            public int ItemViewType { get; internal set; }
         }
 
         public abstract class LayoutManager : Java.Lang.Object
@@ -201,21 +179,14 @@ namespace Android.Support.V7.Widget
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Horizontal = 0;
-        public const int Vertical = 1;
 
-        public LinearLayoutManager(Context context) : this(context, Vertical, false)
+        public LinearLayoutManager(Context context)
         {
         }
 
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout)
         {
-            Orientation = orientation;
-            ReverseLayout = reverseLayout;
         }
-
-        public int Orientation { get; set; }
-
-        public bool ReverseLayout { get; set; }
     }
 
     public class SearchView : Android.Widget.LinearLayout
@@ -228,17 +199,12 @@ namespace Android.Support.V7.Widget
         {
         }
 
-        public string Query { get; private set; } = "";
-
-        public bool Iconified { get; private set; } = true;
-
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
 
         public void SetQuery(string query, bool submit)
         {
-            Query = query ?? "";
             if (submit)
-                QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+                QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(query));
         }
 
         public void ClearFocus()
@@ -247,15 +213,12 @@ namespace Android.Support.V7.Widget
 
         public void OnActionViewCollapsed()
         {
-            Query = "";
-            Iconified = true;
         }
 
         public class QueryTextSubmitEventArgs : EventArgs
         {
-            public QueryTextSubmitEventArgs(bool handled, string query)
+            internal QueryTextSubmitEventArgs(string query)
             {
-                Handled = handled;
                 Query = query;
             }
 
@@ -286,7 +249,7 @@ namespace Android.Support.Design.Widget
 
         public int SelectedTabPosition => pager?.CurrentItem ?? -1;
 
-        public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
+        public Tab GetTabAt(int index) => tabs[index];
 
         public void SetupWithViewPager(ViewPager viewPager)
         {
@@ -328,20 +291,17 @@ namespace Android.Support.Design.Widget
 
         Action<View> action;
 
-        Snackbar(View view, string text, int duration)
+        Snackbar(View view, string text)
         {
             View = view;
             Text = text;
-            Duration = duration;
         }
 
-        public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text, duration);
+        public static Snackbar Make(View view, string text, int duration) => new Snackbar(view, text);
 
         public View View { get; }
 
         public string Text { get; }
-
-        public int Duration { get; }
 
         public string ActionText { get; private set; }
 

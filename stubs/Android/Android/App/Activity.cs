@@ -14,7 +14,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 
@@ -94,7 +93,7 @@ namespace Android.App
 
         public string Title { get; set; }
 
-        public bool IsFinishing { get; internal set; }
+        internal bool IsFinishing { get; set; }
 
         public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager(this, null);
 
@@ -155,27 +154,11 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnRestart()
-        {
-        }
-
         protected virtual void OnResume()
         {
         }
 
         protected virtual void OnPostResume()
-        {
-        }
-
-        protected virtual void OnPause()
-        {
-        }
-
-        protected virtual void OnStop()
-        {
-        }
-
-        protected virtual void OnDestroy()
         {
         }
 
@@ -225,10 +208,8 @@ namespace Android.App
             MoveFragmentsTo(1);
         }
 
-        internal void PerformStart(bool restart)
+        internal void PerformStart()
         {
-            if (restart)
-                OnRestart();
             OnStart();
             State = 2;
             FragmentManager.ExecutePending();
@@ -248,21 +229,18 @@ namespace Android.App
         internal void PerformPause()
         {
             MoveFragmentsTo(2);
-            OnPause();
             State = 2;
         }
 
         internal void PerformStop()
         {
             MoveFragmentsTo(1);
-            OnStop();
             State = 1;
         }
 
         internal void PerformDestroy()
         {
             MoveFragmentsTo(0);
-            OnDestroy();
             State = -1;
         }
 

@@ -7,7 +7,7 @@ using Android.Widget;
 
 namespace Android.App
 {
-    public class Dialog : Java.Lang.Object, IDialogInterface
+    public class Dialog : Java.Lang.Object
     {
         internal Dialog(Context context)
         {
@@ -16,11 +16,9 @@ namespace Android.App
 
         public Context Context { get; }
 
-        public bool IsShowing => Host.Dialogs.Contains(this);
-
         public void Show()
         {
-            if (!IsShowing)
+            if (!Host.Dialogs.Contains(this))
                 Host.Dialogs.Add(this);
         }
 
@@ -59,7 +57,7 @@ namespace Android.App
             var button = new Button(Context) { Id = (int)which, Text = text };
             button.Click += (s, e) =>
             {
-                handler?.Invoke(this, new DialogClickEventArgs((int)which));
+                handler?.Invoke(this, new DialogClickEventArgs());
                 Dismiss();
             };
             buttons[which] = button;

@@ -50,8 +50,6 @@ namespace Android.App
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Activity.StartActivityForResult(intent, requestCode);
-
         public void RegisterForContextMenu(View view) => view.ContextMenuOwner = this;
 
         public virtual void OnCreate(Bundle savedInstanceState)
@@ -65,22 +63,6 @@ namespace Android.App
         }
 
         public virtual void OnResume()
-        {
-        }
-
-        public virtual void OnPause()
-        {
-        }
-
-        public virtual void OnStop()
-        {
-        }
-
-        public virtual void OnDestroyView()
-        {
-        }
-
-        public virtual void OnDestroy()
         {
         }
 
@@ -136,21 +118,16 @@ namespace Android.App
                 {
                     case 3:
                         childManager?.MoveTo(2);
-                        OnPause();
                         State = 2;
                         break;
                     case 2:
                         childManager?.MoveTo(1);
-                        OnStop();
                         State = 1;
                         break;
                     case 1:
                         childManager?.MoveTo(0);
-                        OnDestroyView();
-                        if (View?.Parent is ViewGroup parent)
-                            parent.RemoveView(View);
+                        View?.Parent?.RemoveView(View);
                         View = null;
-                        OnDestroy();
                         State = 0;
                         break;
                 }
@@ -185,20 +162,13 @@ namespace Android.App
 
         public void PutFragment(Bundle bundle, string key, Fragment fragment)
         {
-            int index = added.IndexOf(fragment);
-            if (index < 0)
-                throw new InvalidOperationException($"Fragment {fragment} is not currently in the FragmentManager");
-            bundle.PutInt(key, index);
+            bundle.PutInt(key, added.IndexOf(fragment));
         }
 
         public Fragment GetFragment(Bundle bundle, string key)
         {
             int index = bundle.GetInt(key, -1);
-            if (index < 0)
-                return null;
-            if (index >= added.Count)
-                throw new InvalidOperationException($"Fragment no longer exists for key {key}: index {index}");
-            return added[index];
+            return index < 0 ? null : added[index];
         }
 
         internal void Enqueue(FragmentTransaction transaction)
@@ -222,14 +192,11 @@ namespace Android.App
         internal ViewGroup FindContainer(int id)
         {
             var root = parent != null ? parent.View : activity.ContentView;
-            return root?.FindViewById(id) as ViewGroup
-                ?? throw new ArgumentException($"No view found for id 0x{id:x} ({Host.IdName(id)}) for fragment");
+            return root?.FindViewById(id) as ViewGroup;
         }
 
         internal void Add(Fragment fragment, ViewGroup container, int containerId)
         {
-            if (fragment.Manager != null)
-                throw new InvalidOperationException($"Fragment already added: {fragment}");
             fragment.Manager = this;
             fragment.Container = container;
             fragment.ContainerId = containerId;
@@ -301,7 +268,6 @@ namespace Android.App
     {
         readonly FragmentManager manager;
         readonly List<Action> ops = new List<Action>();
-        bool committed;
 
         internal FragmentTransaction(FragmentManager manager)
         {
@@ -328,9 +294,6 @@ namespace Android.App
 
         public int Commit()
         {
-            if (committed)
-                throw new InvalidOperationException("commit already called");
-            committed = true;
             manager.Enqueue(this);
             return 0;
         }

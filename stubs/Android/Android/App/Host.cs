@@ -176,7 +176,7 @@ namespace Android.App
                 activity.PendingRequestCode = old.PendingRequestCode;
                 stack[stack.IndexOf(old)] = activity;
                 activity.PerformCreate(state);
-                activity.PerformStart(false);
+                activity.PerformStart();
                 activity.PerformResume();
             });
         }
@@ -254,7 +254,7 @@ namespace Android.App
         {
             var top = Top ?? throw new InvalidOperationException("No activity is shown.");
             var item = top.OptionsMenu?.FindItem(itemId)
-                ?? (itemId == Android.Resource.Id.Home ? new MenuItem(0, itemId, 0, "Navigate up")
+                ?? (itemId == Android.Resource.Id.Home ? new MenuItem(itemId, 0, "Navigate up")
                     : throw new ArgumentException($"No item {IdName(itemId)} in the options menu of {top.GetType().Name}."));
             return Run(() => top.DispatchOptionsItemSelected(item));
         }
@@ -265,7 +265,7 @@ namespace Android.App
 
         public static void SelectTab(TabLayout tabs, int position) => Run(() => tabs.GetTabAt(position).Select());
 
-        public static void Scroll(ScrollView view, int y) => Run(() => view.ScrollTo(view.ScrollX, y));
+        public static void Scroll(ScrollView view, int y) => Run(() => view.ScrollTo(0, y));
 
         // Submits a query in the search box (the SearchView action view) of the top activity's options menu.
         public static void SubmitSearch(string query)
@@ -357,8 +357,6 @@ namespace Android.App
         {
             if (intent.ComponentType != null)
             {
-                if (!typeof(Activity).IsAssignableFrom(intent.ComponentType))
-                    throw new ActivityNotFoundException($"{intent.ComponentType.FullName} is no activity");
                 SyncContext.Main.Post(() => Start(intent));
                 return;
             }
@@ -386,7 +384,7 @@ namespace Android.App
             var activity = NewActivity(intent.ComponentType, intent);
             stack.Add(activity);
             activity.PerformCreate(null);
-            activity.PerformStart(false);
+            activity.PerformStart();
             activity.PerformResume();
             if (previous?.State == 2)
                 previous.PerformStop();
@@ -408,7 +406,7 @@ namespace Android.App
                 var next = Top;
                 if (wasTop && next != null && next.State >= 1 && next.State < 3)
                 {
-                    next.PerformStart(next.State == 1);
+                    next.PerformStart();
                     next.PerformResume();
                 }
                 if (activity.State == 2)

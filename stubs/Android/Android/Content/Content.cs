@@ -50,7 +50,6 @@ namespace Android.Content
     public enum ActivityFlags
     {
         GrantReadUriPermission = 0x1,
-        ClearTop = 0x4000000,
         NewTask = 0x10000000,
     }
 
@@ -216,20 +215,13 @@ namespace Android.Content
     public interface ISharedPreferences : Android.Runtime.IJavaObject
     {
         bool GetBoolean(string key, bool defValue);
-        string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
-        bool Contains(string key);
         ISharedPreferencesEditor Edit();
     }
 
     public interface ISharedPreferencesEditor : Android.Runtime.IJavaObject
     {
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor Remove(string key);
         void Apply();
-        bool Commit();
     }
 
     // Preferences kept in memory for the life of the host (cleared by Host.Reset).
@@ -238,12 +230,6 @@ namespace Android.Content
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 
         public bool GetBoolean(string key, bool defValue) => Values.GetValueOrDefault(key) is bool b ? b : defValue;
-
-        public string GetString(string key, string defValue) => Values.GetValueOrDefault(key) as string ?? defValue;
-
-        public int GetInt(string key, int defValue) => Values.GetValueOrDefault(key) is int i ? i : defValue;
-
-        public bool Contains(string key) => Values.ContainsKey(key);
 
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
@@ -254,49 +240,29 @@ namespace Android.Content
 
             internal Editor(SharedPreferences owner) { this.owner = owner; }
 
-            ISharedPreferencesEditor Put(string key, object value) { changes[key] = value; return this; }
+            public ISharedPreferencesEditor PutBoolean(string key, bool value)
+            {
+                changes[key] = value;
+                return this;
+            }
 
-            public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-
-            public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-
-            public ISharedPreferencesEditor Remove(string key) => Put(key, null);
-
-            public void Apply() => Commit();
-
-            public bool Commit()
+            public void Apply()
             {
                 foreach (var pair in changes)
-                    if (pair.Value == null) owner.Values.Remove(pair.Key); else owner.Values[pair.Key] = pair.Value;
+                    owner.Values[pair.Key] = pair.Value;
                 changes.Clear();
-                return true;
             }
         }
     }
 
     public enum DialogButtonType
     {
-        Neutral = -3,
         Negative = -2,
         Positive = -1,
     }
 
-    public interface IDialogInterface : Android.Runtime.IJavaObject
-    {
-        void Dismiss();
-        void Cancel();
-    }
-
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which)
-        {
-            Which = which;
-        }
-
-        public int Which { get; }
     }
 }
 
@@ -316,8 +282,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
-
         public string VersionName { get; set; }
     }
 
@@ -328,7 +292,7 @@ namespace Android.Content.PM
         {
             if (packageName != AppResources.PackageName)
                 throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = AppResources.VersionName };
+            return new PackageInfo { VersionName = AppResources.VersionName };
         }
 
         public class NameNotFoundException : Exception
@@ -358,12 +322,7 @@ namespace Android.Content.Res
 
         public int GetIdentifier(string name, string defType, string defPackage) => AppResources.Id(defType, name);
 
-        public string GetString(int id) =>
-            AppResources.String(AppResources.Name("string", id) ?? throw new NotFoundException($"String resource ID #0x{id:x}"));
-
-        public string[] GetStringArray(int id) =>
-            AppResources.StringArray(AppResources.Name("array", id) ?? throw new NotFoundException($"Array resource ID #0x{id:x}"))
-            ?? throw new NotFoundException($"Array resource ID #0x{id:x}");
+        public string[] GetStringArray(int id) => AppResources.StringArray(AppResources.Name("array", id));
 
         public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) =>
             Android.Graphics.Drawables.Drawable.FromResource(id);

@@ -13,7 +13,7 @@ namespace Android.Views
 {
     public class InflateException : Exception
     {
-        public InflateException(string message, Exception inner = null) : base(message, inner)
+        public InflateException(string message) : base(message)
         {
         }
     }
@@ -58,18 +58,10 @@ namespace Android.Views
             var type = AppResources.ViewType(tag);
             if (type == null || !typeof(View).IsAssignableFrom(type))
                 throw new InflateException($"Binary XML file: Error inflating class {tag}");
-            View view;
-            try
-            {
-                var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
-                view = withAttrs != null
-                    ? (View)withAttrs.Invoke(new object[] { context, new Attributes(element) })
-                    : (View)Activator.CreateInstance(type, context);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw new InflateException($"Binary XML file: Error inflating class {tag}", e.InnerException);
-            }
+            var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
+            var view = withAttrs != null
+                ? (View)withAttrs.Invoke(new object[] { context, new Attributes(element) })
+                : (View)Activator.CreateInstance(type, context);
 
             string A(string name) => (string)element.Attribute(AppResources.AndroidNs + name);
 
@@ -89,30 +81,16 @@ namespace Android.Views
             if (view is Android.Widget.LinearLayout linear)
                 linear.Orientation = A("orientation") == "vertical" ? Android.Widget.Orientation.Vertical : Android.Widget.Orientation.Horizontal;
 
-            if (element.HasElements)
-            {
-                if (!(view is ViewGroup group))
-                    throw new InflateException($"Binary XML file: {tag} cannot hold child views");
-                foreach (var child in element.Elements())
-                    group.AddView(Create(child, group));
-            }
+            foreach (var child in element.Elements())
+                ((ViewGroup)view).AddView(Create(child, (ViewGroup)view));
             return view;
         }
 
-        static int Size(string value)
-        {
-            switch (value)
-            {
-                case null:
-                case "wrap_content": return ViewGroup.LayoutParams.WrapContent;
-                case "match_parent":
-                case "fill_parent": return ViewGroup.LayoutParams.MatchParent;
-            }
-            var m = Regex.Match(value, @"^(\d+(?:\.\d+)?)(dp|dip|px|sp)$");
-            if (!m.Success)
-                throw new InflateException("Unknown size " + value);
-            return (int)double.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
-        }
+        // The layouts give match_parent, wrap_content or whole dp.
+        static int Size(string value) =>
+            value == "match_parent" ? ViewGroup.LayoutParams.MatchParent
+            : value == null || value == "wrap_content" ? ViewGroup.LayoutParams.WrapContent
+            : int.Parse(value.Replace("dp", ""));
     }
 
     public class MenuInflater : Java.Lang.Object
@@ -128,14 +106,12 @@ namespace Android.Views
         {
             foreach (var element in AppResources.Load("menu", menuRes).Elements())
             {
-                if (element.Name.LocalName != "item")
-                    throw new InflateException("Unexpected menu element " + element.Name.LocalName);
                 string A(XNamespace ns, string name) => (string)element.Attribute(ns + name);
                 var id = A(AppResources.AndroidNs, "id");
                 int itemId = id == null ? 0 : AppResources.RequiredId("id", Regex.Replace(id, "^@\\+?id/", ""));
                 int.TryParse(A(AppResources.AndroidNs, "orderInCategory"), out int order);
                 var item = (MenuItem)menu.Add(0, itemId, order, AppResources.Text(A(AppResources.AndroidNs, "title")));
-                var viewClass = A(AppResources.AppNs, "actionViewClass") ?? A(AppResources.AndroidNs, "actionViewClass");
+                var viewClass = A(AppResources.AppNs, "actionViewClass");
                 if (viewClass != null)
                 {
                     var type = AppResources.ViewType(viewClass) ?? throw new InflateException("Unknown action view class " + viewClass);
@@ -148,14 +124,11 @@ namespace Android.Views
     public interface IMenuItem : Android.Runtime.IJavaObject
     {
         int ItemId { get; }
-        int GroupId { get; }
-        int Order { get; }
         string Title { get; }
         View ActionView { get; }
         IContextMenuContextMenuInfo MenuInfo { get; }
         bool CollapseActionView();
         bool ExpandActionView();
-        bool IsActionViewExpanded { get; }
     }
 
     public interface IMenu : Android.Runtime.IJavaObject
@@ -176,9 +149,8 @@ namespace Android.Views
 
     internal sealed class MenuItem : Java.Lang.Object, IMenuItem
     {
-        internal MenuItem(int groupId, int itemId, int order, string title)
+        internal MenuItem(int itemId, int order, string title)
         {
-            GroupId = groupId;
             ItemId = itemId;
             Order = order;
             Title = title;
@@ -186,9 +158,7 @@ namespace Android.Views
 
         public int ItemId { get; }
 
-        public int GroupId { get; }
-
-        public int Order { get; }
+        internal int Order { get; }
 
         public string Title { get; }
 
@@ -196,19 +166,9 @@ namespace Android.Views
 
         public IContextMenuContextMenuInfo MenuInfo { get; internal set; }
 
-        public bool IsActionViewExpanded { get; private set; }
+        public bool CollapseActionView() => true;
 
-        public bool CollapseActionView()
-        {
-            IsActionViewExpanded = false;
-            return true;
-        }
-
-        public bool ExpandActionView()
-        {
-            IsActionViewExpanded = true;
-            return true;
-        }
+        public bool ExpandActionView() => true;
 
         public override string ToString() => Title;
     }
@@ -221,7 +181,7 @@ namespace Android.Views
 
         public IMenuItem Add(int groupId, int itemId, int order, string title)
         {
-            var item = new MenuItem(groupId, itemId, order, title) { MenuInfo = MenuInfo };
+            var item = new MenuItem(itemId, order, title) { MenuInfo = MenuInfo };
             int at = items.FindLastIndex(i => i.Order <= order) + 1;
             items.Insert(at, item);
             return item;
@@ -237,26 +197,18 @@ namespace Android.Views
     public enum Keycode
     {
         Back = 4,
-        Menu = 82,
     }
 
     public enum KeyEventActions
     {
         Down = 0,
-        Up = 1,
     }
 
     public class KeyEvent : Java.Lang.Object
     {
         public KeyEvent(KeyEventActions action, Keycode code)
         {
-            Action = action;
-            KeyCode = code;
         }
-
-        public KeyEventActions Action { get; }
-
-        public Keycode KeyCode { get; }
     }
 
     public enum SurfaceOrientation
@@ -264,7 +216,6 @@ namespace Android.Views
         Rotation0 = 0,
         Rotation90 = 1,
         Rotation180 = 2,
-        Rotation270 = 3,
     }
 
     public class Display : Java.Lang.Object
@@ -288,8 +239,6 @@ namespace Android.Views.InputMethods
     [Flags]
     public enum HideSoftInputFlags
     {
-        None = 0,
-        ImplicitOnly = 1,
     }
 
     public class InputMethodManager : Java.Lang.Object

@@ -17,22 +17,11 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
-        CenterHorizontal = 1,
-        Left = 3,
-        Right = 5,
-        CenterVertical = 16,
         Center = 17,
-        Start = 8388611,
-    }
-
-    public interface IViewParent : Android.Runtime.IJavaObject
-    {
     }
 
     public class View : Java.Lang.Object
     {
-        ViewGroup.LayoutParams layoutParameters;
         int scrollX, scrollY;
 
         public View(Context context)
@@ -54,13 +43,9 @@ namespace Android.Views
 
         public bool Enabled { get; set; } = true;
 
-        public IViewParent Parent { get; internal set; }
+        internal ViewGroup Parent { get; set; }
 
-        public ViewGroup.LayoutParams LayoutParameters
-        {
-            get => layoutParameters;
-            set => layoutParameters = value;
-        }
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
 
         public Drawable Background { get; set; }
 
@@ -75,10 +60,6 @@ namespace Android.Views
         public int PaddingBottom { get; private set; }
 
         public int MeasuredHeight { get; private set; }
-
-        public int MeasuredWidth { get; private set; }
-
-        public int ScrollX => scrollX;
 
         public Android.OS.IBinder WindowToken { get; } = new Android.OS.Binder();
 
@@ -107,7 +88,6 @@ namespace Android.Views
         {
             var lp = LayoutParameters;
             MeasuredHeight = lp != null && lp.Height > 0 ? lp.Height : MeasureContentHeight();
-            MeasuredWidth = lp != null && lp.Width > 0 ? lp.Width : 0;
         }
 
         internal virtual int MeasureContentHeight() => 0;
@@ -136,7 +116,7 @@ namespace Android.Views
         internal object ContextMenuOwner { get; set; }
     }
 
-    public class ViewGroup : View, IViewParent
+    public class ViewGroup : View
     {
         readonly List<View> children = new List<View>();
 
@@ -152,21 +132,19 @@ namespace Android.Views
 
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
 
-        public virtual void AddView(View child)
+        public void AddView(View child)
         {
-            if (child.Parent != null)
-                throw new InvalidOperationException("The specified child already has a parent. You must call removeView() on the child's parent first.");
             children.Add(child);
             child.Parent = this;
         }
 
-        public virtual void RemoveView(View view)
+        internal void RemoveView(View view)
         {
-            if (children.Remove(view))
-                view.Parent = null;
+            children.Remove(view);
+            view.Parent = null;
         }
 
-        public virtual void RemoveAllViews()
+        public void RemoveAllViews()
         {
             foreach (var child in children)
                 child.Parent = null;

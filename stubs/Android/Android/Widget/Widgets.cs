@@ -105,28 +105,20 @@ namespace Android.Widget
                 if (isChecked == value)
                     return;
                 isChecked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-        public void Toggle() => Checked = !Checked;
-
         public override bool PerformClick()
         {
-            Toggle();
+            Checked = !Checked;
             return base.PerformClick();
         }
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public CheckedChangeEventArgs(bool isChecked)
-            {
-                IsChecked = isChecked;
-            }
-
-            public bool IsChecked { get; }
         }
     }
 
@@ -251,27 +243,23 @@ namespace Android.Widget
     public enum ToastLength
     {
         Short = 0,
-        Long = 1,
     }
 
     public class Toast : Java.Lang.Object
     {
         readonly string text;
 
-        Toast(Context context, string text, ToastLength duration)
+        Toast(Context context, string text)
         {
             this.text = text;
-            Duration = duration;
             var layout = new LinearLayout(context);
             layout.AddView(new TextView(context) { Id = Android.Resource.Id.Message, Text = text });
             View = layout;
         }
 
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text);
 
-        public View View { get; set; }
-
-        public ToastLength Duration { get; set; }
+        public View View { get; }
 
         public void Show()
         {
