@@ -13,19 +13,16 @@ namespace Android.Gms.Analytics
 
         public static GoogleAnalytics GetInstance(Context context) => Instance;
 
-        public Tracker NewTracker(string trackingId) => new Tracker(trackingId);
+        public Tracker NewTracker(string trackingId) => new Tracker();
     }
 
     public class Tracker : Java.Lang.Object
     {
         string screenName;
 
-        internal Tracker(string trackingId)
+        internal Tracker()
         {
-            TrackingId = trackingId;
         }
-
-        public string TrackingId { get; }
 
         public void SetScreenName(string screenName) => this.screenName = screenName;
 

@@ -3,8 +3,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -68,29 +68,21 @@ namespace Com.Bumptech.Glide
             view.PendingRequest = request;
             if (string.IsNullOrEmpty(model))
                 return;
-            var context = SynchronizationContext.Current;
-            context?.OperationStarted();
-            Glide.Fetch(model).ContinueWith(t =>
+            SyncContext.Main.OperationStarted();
+            Glide.Fetch(model).ContinueWith(t => SyncContext.Main.Post(() =>
             {
-                void Finish()
+                try
                 {
-                    try
-                    {
-                        if (t.IsCompletedSuccessfully && view.PendingRequest == request)
-                            view.SetImageBitmap(t.Result);
-                        else if (!t.IsCompletedSuccessfully)
-                            Console.Error.WriteLine($"W/Glide: Load failed for {model}: {t.Exception?.GetBaseException().Message}");
-                    }
-                    finally
-                    {
-                        context?.OperationCompleted();
-                    }
+                    if (!t.IsCompletedSuccessfully)
+                        Console.Error.WriteLine($"W/Glide: Load failed for {model}: {t.Exception?.GetBaseException().Message}");
+                    else if (view.PendingRequest == request)
+                        view.SetImageBitmap(t.Result);
                 }
-                if (context != null)
-                    context.Post(_ => Finish(), null);
-                else
-                    Finish();
-            }, TaskScheduler.Default);
+                finally
+                {
+                    SyncContext.Main.OperationCompleted();
+                }
+            }), TaskScheduler.Default);
         }
     }
 

@@ -37,19 +37,13 @@ namespace Java.IO
             return true;
         }
 
+        // The app deletes files only.
         public bool Delete()
         {
-            if (System.IO.File.Exists(Path))
-            {
-                System.IO.File.Delete(Path);
-                return true;
-            }
-            if (Directory.Exists(Path) && Directory.GetFileSystemEntries(Path).Length == 0)
-            {
-                Directory.Delete(Path);
-                return true;
-            }
-            return false;
+            if (!System.IO.File.Exists(Path))
+                return false;
+            System.IO.File.Delete(Path);
+            return true;
         }
 
         public override string ToString() => Path;

@@ -12,12 +12,6 @@ namespace Java.Lang
     {
         public void Dispose()
         {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
         }
 
         // Wraps a plain .NET value the way the bindings hand values back as Java objects.

@@ -14,18 +14,10 @@ namespace Microsoft.WindowsAzure.MobileServices
         Google,
         Twitter,
         Facebook,
-        WindowsAzureActiveDirectory,
     }
 
     public class MobileServiceUser
     {
-        public MobileServiceUser(string userId)
-        {
-            UserId = userId;
-        }
-
-        public string UserId { get; set; }
-
         public string MobileServiceAuthenticationToken { get; set; }
     }
 
@@ -48,7 +40,7 @@ namespace Microsoft.WindowsAzure.MobileServices
             string userId = "sid:" + Convert.ToHexString(hash, 0, 16).ToLowerInvariant();
             string json = "{\"provider\":\"" + name + "\",\"user_id\":\"" + userId + "\",\"name\":\"Test User\"}";
             string token = "stub." + Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-            CurrentUser = new MobileServiceUser(userId) { MobileServiceAuthenticationToken = token };
+            CurrentUser = new MobileServiceUser { MobileServiceAuthenticationToken = token };
             return Task.FromResult(CurrentUser);
         }
 

@@ -7,15 +7,6 @@ namespace WindowsAzure.Messaging
 {
     public class Registration : Java.Lang.Object
     {
-        internal Registration(string pnsHandle, string[] tags)
-        {
-            PNSHandle = pnsHandle;
-            Tags = tags;
-        }
-
-        public string PNSHandle { get; }
-
-        public string[] Tags { get; }
     }
 
     public class NotificationHub : Java.Lang.Object
@@ -25,12 +16,10 @@ namespace WindowsAzure.Messaging
 
         public static List<string> Calls { get; } = new List<string>();
 
-        readonly string path;
         string registered;
 
         public NotificationHub(string notificationHubPath, string connectionString, Context context)
         {
-            path = notificationHubPath;
         }
 
         public Registration Register(string pnsHandle, params string[] tags)
@@ -39,7 +28,7 @@ namespace WindowsAzure.Messaging
             if (!Registrations.Contains(pnsHandle))
                 Registrations.Add(pnsHandle);
             registered = pnsHandle;
-            return new Registration(pnsHandle, tags);
+            return new Registration();
         }
 
         public void UnregisterAll(string pnsHandle)

@@ -432,13 +432,11 @@ namespace Android.App
                 SyncContext.Main.Post(() => ((BroadcastReceiver)Activator.CreateInstance(type)).OnReceive(Application.Context, intent));
         }
 
-        static readonly string[] DangerousPermissions = { Android.Manifest.Permission.WriteExternalStorage, Android.Manifest.Permission.ReadExternalStorage };
-
         // Permissions the user has refused once: the app is then told to show its rationale.
         internal static readonly HashSet<string> Refused = new HashSet<string>();
 
         internal static Permission CheckPermission(string permission) =>
-            !DangerousPermissions.Contains(permission) || Grants.Contains(permission) ? Permission.Granted : Permission.Denied;
+            permission != Android.Manifest.Permission.WriteExternalStorage || Grants.Contains(permission) ? Permission.Granted : Permission.Denied;
 
         internal static void RequestPermissions(Activity activity, string[] permissions, int requestCode) =>
             SyncContext.Main.Post(() =>

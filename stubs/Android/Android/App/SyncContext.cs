@@ -26,8 +26,6 @@ namespace Android.App
 
         internal bool IsCurrent => Thread.CurrentThread == thread;
 
-        public override SynchronizationContext CreateCopy() => this;
-
         public override void Post(SendOrPostCallback d, object state)
         {
             lock (gate)
@@ -106,8 +104,6 @@ namespace Android.App
         // exception the app code threw on the looper meanwhile.
         internal void RunUntilIdle(int timeoutMs)
         {
-            if (IsCurrent)
-                throw new InvalidOperationException("RunUntilIdle is called from the test thread, not the looper.");
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
             lock (gate)
             {

@@ -37,7 +37,7 @@ namespace Android.Content
         }
 
         internal static Type ResourceType => resourceType ??=
-            AppAssembly.GetType(AppAssembly.GetCustomAttribute<ResourceDesignerAttribute>()?.FullName ?? "WallpaperStudio10.Resource", true);
+            AppAssembly.GetType(AppAssembly.GetCustomAttribute<ResourceDesignerAttribute>().FullName);
 
         static XElement Manifest => manifest ??= XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root;
 
@@ -83,13 +83,8 @@ namespace Android.Content
             return XDocument.Load(file).Root;
         }
 
-        static IEnumerable<XElement> Values()
-        {
-            var dir = Path.Combine(Root, "values");
-            return Directory.Exists(dir)
-                ? Directory.GetFiles(dir, "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements())
-                : Enumerable.Empty<XElement>();
-        }
+        static IEnumerable<XElement> Values() =>
+            Directory.GetFiles(Path.Combine(Root, "values"), "*.xml").SelectMany(f => XDocument.Load(f).Root.Elements());
 
         internal static string String(string name) =>
             Values().FirstOrDefault(e => e.Name == "string" && (string)e.Attribute("name") == name)?.Value;

@@ -314,11 +314,7 @@ namespace Android.Content.Res
     {
         internal static readonly Resources Instance = new Resources();
 
-        public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics
-        {
-            WidthPixels = Host.DisplayWidth,
-            HeightPixels = Host.DisplayHeight,
-        };
+        public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics { WidthPixels = Host.DisplayWidth };
 
         public int GetIdentifier(string name, string defType, string defPackage) => AppResources.Id(defType, name);
 

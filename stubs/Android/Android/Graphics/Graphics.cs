@@ -18,10 +18,10 @@ namespace Android.Graphics
             B = (byte)argb;
         }
 
-        public byte A { get; set; }
-        public byte R { get; set; }
-        public byte G { get; set; }
-        public byte B { get; set; }
+        public byte A { get; }
+        public byte R { get; }
+        public byte G { get; }
+        public byte B { get; }
 
         public static Color Argb(int alpha, int red, int green, int blue) =>
             new Color((alpha & 0xff) << 24 | (red & 0xff) << 16 | (green & 0xff) << 8 | (blue & 0xff));
@@ -47,13 +47,10 @@ namespace Android.Graphics
 
         public int Height { get; }
 
+        // The app saves PNG only.
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
-            var writer = new ImageWriter();
-            if (format == CompressFormat.Jpeg)
-                writer.WriteJpg(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
-            else
-                writer.WritePng(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+            new ImageWriter().WritePng(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
             return true;
         }
 
@@ -61,14 +58,7 @@ namespace Android.Graphics
 
         public sealed class CompressFormat : Java.Lang.Object
         {
-            public static readonly CompressFormat Jpeg = new CompressFormat("JPEG");
-            public static readonly CompressFormat Png = new CompressFormat("PNG");
-
-            readonly string name;
-
-            CompressFormat(string name) { this.name = name; }
-
-            public override string ToString() => name;
+            public static readonly CompressFormat Png = new CompressFormat();
         }
     }
 
@@ -157,7 +147,6 @@ namespace Android.Graphics.Drawables
 
         public enum Orientation
         {
-            TopBottom,
             LeftRight,
         }
     }

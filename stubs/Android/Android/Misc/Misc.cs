@@ -14,8 +14,6 @@ namespace Android.Util
     public class DisplayMetrics : Java.Lang.Object
     {
         public int WidthPixels { get; set; }
-
-        public int HeightPixels { get; set; }
     }
 
     public static class Log
@@ -67,10 +65,6 @@ namespace Android.Net
                 ? System.Uri.UnescapeDataString(u.AbsolutePath) : value;
 
             public override string ToString() => value;
-
-            public override bool Equals(object obj) => obj is StringUri other && other.value == value;
-
-            public override int GetHashCode() => value.GetHashCode();
         }
     }
 }
@@ -109,49 +103,29 @@ namespace Android.Text
 {
     public enum SpanTypes
     {
-        ExclusiveExclusive = 33,
     }
 
-    public interface ISpannable : Java.Lang.ICharSequence
-    {
-        void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
-    }
-
-    public class SpannableString : Java.Lang.Object, ISpannable
+    // The text alone: no reader looks at its spans.
+    public class SpannableString : Java.Lang.Object, Java.Lang.ICharSequence
     {
         readonly string text;
-        readonly List<Java.Lang.Object> spans = new List<Java.Lang.Object>();
 
         public SpannableString(string source)
         {
-            text = source ?? "";
+            text = source;
         }
 
         public int Length() => text.Length;
 
-        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add(what);
-
+        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
+        {
+        }
 
         public override string ToString() => text;
     }
 
     public class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = beforeCount;
-            AfterCount = afterCount;
-        }
-
-        public IEnumerable<char> Text { get; }
-
-        public int Start { get; }
-
-        public int BeforeCount { get; }
-
-        public int AfterCount { get; }
     }
 }
 
@@ -181,7 +155,6 @@ namespace Android
         public static class Permission
         {
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
-            public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
         }
     }
 

@@ -19,24 +19,14 @@ namespace Android.Preferences
 
     public class Preference : Java.Lang.Object
     {
-        public string Key { get; set; }
-
         public string Title { get; set; }
-
-        public string Summary { get; set; }
     }
 
     public class PreferenceScreen : Preference
     {
-        readonly List<Preference> preferences = new List<Preference>();
+        internal readonly List<Preference> Preferences = new List<Preference>();
 
-        public int PreferenceCount => preferences.Count;
-
-        public Preference GetPreference(int index) => preferences[index];
-
-        internal void Add(Preference preference) => preferences.Add(preference);
-
-        internal Preference Find(string title) => preferences.FirstOrDefault(p => p.Title == title);
+        internal Preference Find(string title) => Preferences.FirstOrDefault(p => p.Title == title);
     }
 
     public class PreferenceFragment : Fragment
@@ -48,12 +38,7 @@ namespace Android.Preferences
             var root = AppResources.Load("xml", preferencesResId);
             PreferenceScreen ??= new PreferenceScreen();
             foreach (var element in root.Elements())
-                PreferenceScreen.Add(new Preference
-                {
-                    Key = (string)element.Attribute(AppResources.AndroidNs + "key"),
-                    Title = AppResources.Text((string)element.Attribute(AppResources.AndroidNs + "title")),
-                    Summary = AppResources.Text((string)element.Attribute(AppResources.AndroidNs + "summary")),
-                });
+                PreferenceScreen.Preferences.Add(new Preference { Title = AppResources.Text((string)element.Attribute(AppResources.AndroidNs + "title")) });
         }
 
         public virtual bool OnPreferenceTreeClick(PreferenceScreen preferenceScreen, Preference preference) => false;
@@ -62,9 +47,8 @@ namespace Android.Preferences
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var list = new LinearLayout(Activity) { Orientation = Orientation.Vertical };
-            for (int i = 0; PreferenceScreen != null && i < PreferenceScreen.PreferenceCount; i++)
+            foreach (var preference in PreferenceScreen?.Preferences ?? new List<Preference>())
             {
-                var preference = PreferenceScreen.GetPreference(i);
                 var row = new TextView(Activity) { Text = preference.Title };
                 row.Click += (s, e) => OnPreferenceTreeClick(PreferenceScreen, preference);
                 list.AddView(row);

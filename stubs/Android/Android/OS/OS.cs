@@ -35,8 +35,6 @@ namespace Android.OS
 
         public ICollection<string> KeySet() => Map.Keys.ToList();
 
-        public bool ContainsKey(string key) => Map.ContainsKey(key);
-
         public Java.Lang.Object Get(string key) => Java.Lang.Object.Wrap(Map.GetValueOrDefault(key));
 
         public void PutInt(string key, int value) => Map[key] = value;
@@ -44,8 +42,6 @@ namespace Android.OS
         public int GetInt(string key) => GetInt(key, 0);
 
         public int GetInt(string key, int defaultValue) => Map.GetValueOrDefault(key) is int i ? i : defaultValue;
-
-        public void PutString(string key, string value) => Map[key] = value;
 
         public string GetString(string key) => Map.GetValueOrDefault(key) as string;
 

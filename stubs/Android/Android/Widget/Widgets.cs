@@ -51,9 +51,8 @@ namespace Android.Widget
 
         void SetText(string value)
         {
-            int before = text.Length;
             text = value;
-            TextChanged?.Invoke(this, new TextChangedEventArgs(value, 0, before, value.Length));
+            TextChanged?.Invoke(this, new TextChangedEventArgs());
         }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -164,7 +163,7 @@ namespace Android.Widget
         public void SetImageBitmap(Android.Graphics.Bitmap bm)
         {
             PendingRequest = null;
-            Drawable = bm == null ? null : new BitmapDrawable(bm);
+            Drawable = new BitmapDrawable(bm);
         }
 
         internal void ShowPlaceholder(Drawable drawable) => Drawable = drawable;
