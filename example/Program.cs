@@ -135,7 +135,7 @@ static void Do(Action action)
     }
     catch (Exception ex)
     {
-        Console.WriteLine("error: " + (ex is ArgumentException or KeyNotFoundException or InvalidCastException ? ex.Message : ex.ToString()));
+        Console.WriteLine("error: " + (ex is ArgumentException or KeyNotFoundException or InvalidCastException or InvalidOperationException ? ex.Message : ex.ToString()));
     }
 }
 
