@@ -6,17 +6,10 @@ using StbImageWriteSharp;
 
 namespace Backend;
 
-sealed class Wallpaper
+sealed record Wallpaper(int Id, string Title, string Category, int PublisherId, int AgeDays, List<Colour> Colors, List<string> Tags)
 {
-    public int Id { get; init; }
-    public string Title { get; init; } = "";
-    public string Category { get; init; } = "";
-    public int PublisherId { get; init; }
-    public int AgeDays { get; init; }
     public int Rating { get; set; }
     public int Active { get; set; }
-    public List<Colour> Colors { get; init; } = [];
-    public List<string> Tags { get; init; } = [];
 }
 
 sealed record Colour(string Color, string PaletteColor);
@@ -29,47 +22,41 @@ sealed class Api(Data data)
 {
     const string Site = "http://wallpapers.example";
     const string Php = "/php/wallpapers_w10/";
-    const string Claims = "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/";
     readonly HashSet<(string User, int Id)> likes = [];
+    // Newest first: the order of every list that is not by rating.
+    readonly List<Wallpaper> wallpapers = data.Wallpapers.OrderBy(w => w.AgeDays).ThenByDescending(w => w.Id).ToList();
     readonly List<string> tags = data.Wallpapers.SelectMany(w => w.Tags).Distinct().Order().ToList();
 
     public static Api Load() => new(JsonSerializer.Deserialize<Data>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")),
         new JsonSerializerOptions { ReadCommentHandling = JsonCommentHandling.Skip })!);
 
-    public Wallpaper? Find(int? id) => data.Wallpapers.FirstOrDefault(w => w.Id == id);
+    public Wallpaper? Find(int? id) => wallpapers.FirstOrDefault(w => w.Id == id);
 
     public Task Handle(HttpContext context)
     {
         var query = context.Request.Query;
         string path = context.Request.Path.Value ?? "";
         string Arg(string name) => query[name].ToString();
-        int? Number(string name) => int.TryParse(query[name], out int n) ? n : null;
+        Wallpaper? WallpaperArg(string name) => Find(Int(Arg(name)));
 
         if (path == "/.auth/me") return Me(context);
         if (!path.StartsWith(Php) || !path.EndsWith(".php")) return Image(context, path.Split('/'));
         object? reply = path[Php.Length..^4] switch
         {
-            "getmaindata" => new { MainGroups = new[] { 1, 7, 30, int.MaxValue }.Select(days => Group(Popular(days).Take(4))) },
-            "getwallpaperbynewest" => Group(Arg("page") == "all" ? Newest() : Newest().Take(6)),
-            "getpopularinterval" => Arg("interval") switch
-            {
-                "day" => Group(Popular(1)),
-                "week" => Group(Popular(7)),
-                "month" => Group(Popular(30)),
-                "all" => Group(Popular(int.MaxValue)),
-                _ => null
-            },
-            "getwallpaperbycat" => Group(Newest().Where(w => Same(w.Category, Arg("category")))),
+            "getmaindata" => new { MainGroups = new[] { "day", "week", "month", "all" }.Select(interval => Group(Popular(interval).Take(4))) },
+            "getwallpaperbynewest" => Group(Arg("page") == "all" ? Listed : Listed.Take(6)),
+            "getpopularinterval" => Group(Popular(Arg("interval"))),
+            "getwallpaperbycat" => Group(Listed.Where(w => Same(w.Category, Arg("category")))),
             "getcategories" => new { Categories = data.Categories.Select(c => CategoryJson(c, Arg("countrycode"))) },
-            "getdetailpackage" => Detail(Number("wallpaperid") ?? 0, Arg("category"), Arg("publisherid")),
+            "getdetailpackage" => Detail(WallpaperArg("wallpaperid")!, Arg("category"), Arg("publisherid")),
             "gettags" => new { Tags = tags.Select(TagJson) },
             "getwallpaperbysearch" => Group(Search(Arg("searchstring").Trim())),
-            "getwallpaperbycolor" => Group(Newest().Where(w => w.Colors.Any(c => Same(c.PaletteColor, Arg("palettecolor"))))),
-            "getwallpapersbypublisherselected" => Group(Newest().Where(w => w.PublisherId.ToString() == Arg("publisherid"))),
+            "getwallpaperbycolor" => Group(Listed.Where(w => w.Colors.Any(c => Same(c.PaletteColor, Arg("palettecolor"))))),
+            "getwallpapersbypublisherselected" => Group(Listed.Where(w => By(w, Arg("publisherid")))),
             // The publisher's own list: every state, so Status tells moderated and deactivated ones.
-            "getwallpapersbypublisher" => Group(data.Wallpapers.Where(w => w.PublisherId.ToString() == Arg("publisherid")).OrderBy(w => w.AgeDays).ThenByDescending(w => w.Id)),
-            "setrating" => SetRating(Find(Number("PhotoID")), Arg("UserID")),
-            "activatedeactivate" => Activate(Find(Number("wallpaperid")), Number("activenumber")),
+            "getwallpapersbypublisher" => Group(wallpapers.Where(w => By(w, Arg("publisherid")))),
+            "setrating" => SetRating(WallpaperArg("PhotoID"), Arg("UserID")),
+            "activatedeactivate" => Activate(WallpaperArg("wallpaperid"), int.Parse(Arg("activenumber"))),
             _ => null
         };
         if (reply is string text)
@@ -80,18 +67,25 @@ sealed class Api(Data data)
         return reply == null ? NotFound(context) : Json(context, reply);
     }
 
-    IEnumerable<Wallpaper> Listed => data.Wallpapers.Where(w => w.Active == 1);
+    IEnumerable<Wallpaper> Listed => wallpapers.Where(w => w.Active == 1);
 
-    IEnumerable<Wallpaper> Newest() => Listed.OrderBy(w => w.AgeDays).ThenByDescending(w => w.Id);
-
-    IEnumerable<Wallpaper> Popular(int days) => Listed.Where(w => w.AgeDays < days).OrderByDescending(w => w.Rating).ThenByDescending(w => w.Id);
+    // Uploaded within the interval (day, week, month, else all time), the best rated first.
+    IEnumerable<Wallpaper> Popular(string interval)
+    {
+        int days = interval switch { "day" => 1, "week" => 7, "month" => 30, _ => int.MaxValue };
+        return Listed.Where(w => w.AgeDays < days).OrderByDescending(w => w.Rating).ThenByDescending(w => w.Id);
+    }
 
     IEnumerable<Wallpaper> Search(string text) => text == "" ? [] :
-        Newest().Where(w => Has(w.Title, text) || Has(w.Category, text) || w.Tags.Any(t => Has(t, text)));
+        Listed.Where(w => Has(w.Title, text) || Has(w.Category, text) || w.Tags.Any(t => Has(t, text)));
+
+    static int? Int(string? text) => int.TryParse(text, out int n) ? n : null;
 
     static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
 
     static bool Has(string a, string b) => a.Contains(b, StringComparison.OrdinalIgnoreCase);
+
+    static bool By(Wallpaper w, string publisherId) => w.PublisherId.ToString() == publisherId;
 
     static object Group(IEnumerable<Wallpaper> wallpapers) => new
     {
@@ -112,7 +106,7 @@ sealed class Api(Data data)
     static object CategoryJson(Category c, string language) => new
     {
         DefaultName = c.Name,
-        CategoryNameForeign = c.Names.GetValueOrDefault(language) ?? c.Names["en"],
+        CategoryNameForeign = c.Names.GetValueOrDefault(language, c.Name),
         ImageUrl = $"{Site}/images/categories/{c.Name}.png",
         c.Promoted,
         c.Color
@@ -120,29 +114,25 @@ sealed class Api(Data data)
 
     object TagJson(string tag) => new { Id = tags.IndexOf(tag) + 1, Tag = tag };
 
-    object Detail(int id, string category, string publisherId)
+    object Detail(Wallpaper wallpaper, string category, string publisherId) => new
     {
-        var wallpaper = Find(id);
-        return new
+        WallpaperId = wallpaper.Id,
+        SimilarWallpapers = Group(Popular("all").Where(w => w.Id != wallpaper.Id && Same(w.Category, category))),
+        WallpaperColors = new
         {
-            WallpaperId = id,
-            SimilarWallpapers = Group(Popular(int.MaxValue).Where(w => w.Id != id && Same(w.Category, category))),
-            WallpaperColors = new
-            {
-                WallpaperColors = (wallpaper?.Colors ?? []).Select((c, n) => new { Id = id * 10 + n + 1, c.Color, c.PaletteColor, PaletteColorParent = c.PaletteColor })
-            },
-            WallpaperTags = new { Tags = (wallpaper?.Tags ?? []).Select(TagJson) },
-            Publisher = Publisher(p => (string?)p["PublisherId"] == publisherId)
-        };
-    }
+            WallpaperColors = wallpaper.Colors.Select((c, n) => new { Id = wallpaper.Id * 10 + n + 1, c.Color, c.PaletteColor, PaletteColorParent = c.PaletteColor })
+        },
+        WallpaperTags = new { Tags = wallpaper.Tags.Select(TagJson) },
+        Publisher = Publisher(publisherId)
+    };
 
     // The publisher's fields from the data file, with its uploads and likes counted now.
-    JsonObject? Publisher(Func<JsonObject, bool> match)
+    JsonObject? Publisher(string id)
     {
-        var publisher = data.Publishers.FirstOrDefault(match);
+        var publisher = data.Publishers.FirstOrDefault(p => (string?)p["PublisherId"] == id);
         if (publisher == null) return null;
         var copy = (JsonObject)publisher.DeepClone();
-        var own = Listed.Where(w => w.PublisherId.ToString() == (string?)publisher["PublisherId"]).ToList();
+        var own = Listed.Where(w => By(w, id)).ToList();
         copy["Uploads"] = own.Count;
         copy["Likes"] = own.Sum(w => w.Rating);
         return copy;
@@ -150,7 +140,7 @@ sealed class Api(Data data)
 
     string SetRating(Wallpaper? wallpaper, string user)
     {
-        if (wallpaper == null || user == "") return "error";
+        if (wallpaper == null) return "error";
         lock (likes)
         {
             if (!likes.Add((user, wallpaper.Id))) return "already";
@@ -159,10 +149,10 @@ sealed class Api(Data data)
         }
     }
 
-    static string Activate(Wallpaper? wallpaper, int? active)
+    static string Activate(Wallpaper? wallpaper, int active)
     {
-        if (wallpaper == null || active == null) return "error";
-        wallpaper.Active = active.Value;
+        if (wallpaper == null) return "error";
+        wallpaper.Active = active;
         return "ok";
     }
 
@@ -172,11 +162,11 @@ sealed class Api(Data data)
         string file = Path.GetFileNameWithoutExtension(path[^1]);
         var (colour, width, height) = path switch
         {
-            ["", "images", "wallpapers", _] => (Find(int.TryParse(file, out int id) ? id : null)?.Colors[0].Color, 160, 90),
-            ["", "images", "wallpapers", "mini", _] => (Find(int.TryParse(file, out int id) ? id : null)?.Colors[0].Color, 64, 36),
+            ["", "images", "wallpapers", _] => (Find(Int(file))?.Colors[0].Color, 160, 90),
+            ["", "images", "wallpapers", "mini", _] => (Find(Int(file))?.Colors[0].Color, 64, 36),
             ["", "images", "categories", _] => (data.Categories.FirstOrDefault(c => c.Name == file)?.Color, 64, 36),
             ["", "app", "livelockthemes", "windows10", "users", _] =>
-                ((string?)Publisher(p => (string?)p["UserId"] == file)?["BgColor"] ?? (file == "defaultprofile" ? "#FF5EADE2" : null), 32, 32),
+                ((string?)data.Publishers.FirstOrDefault(p => (string?)p["UserId"] == file)?["BgColor"] ?? (file == "defaultprofile" ? "#FF5EADE2" : null), 32, 32),
             _ => (null, 0, 0)
         };
         if (colour == null) return NotFound(context);
@@ -189,36 +179,20 @@ sealed class Api(Data data)
         return context.Response.Body.WriteAsync(png.ToArray()).AsTask();
     }
 
-    // The token is "stub." + base64url of {"provider":…,"user_id":…,"name":…[,"email":…]}.
+    // The token is "stub." + base64url of {"provider":…,"user_id":…,"name":…}.
     static Task Me(HttpContext context)
     {
         string token = context.Request.Headers["X-ZUMO-AUTH"].ToString();
-        string? provider = null, userId = null, name = null, email = null;
-        try
-        {
-            var user = token.StartsWith("stub.") ? JsonNode.Parse(Base64Url.DecodeFromChars(token.AsSpan(5))) : null;
-            (provider, userId, name, email) = ((string?)user?["provider"], (string?)user?["user_id"], (string?)user?["name"], (string?)user?["email"]);
-        }
-        catch (Exception e) when (e is FormatException or JsonException or InvalidOperationException)
-        {
-            provider = null;
-        }
-        if (provider == null || userId == null)
-        {
-            context.Response.StatusCode = 401;
-            return Task.CompletedTask;
-        }
-        var claims = new List<object> { new { typ = Claims + "name", val = name ?? "" } };
-        if (email != null) claims.Add(new { typ = Claims + "emailaddress", val = email });
+        var user = JsonNode.Parse(Base64Url.DecodeFromChars(token.AsSpan(5)))!;
         return Json(context, new[]
         {
             new
             {
                 access_token = token,
                 expires_on = DateTime.UtcNow.AddHours(1).ToString("o"),
-                provider_name = provider,
-                user_id = userId,
-                user_claims = claims
+                provider_name = (string?)user["provider"],
+                user_id = (string?)user["user_id"],
+                user_claims = new[] { new { typ = "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", val = (string?)user["name"] } }
             }
         });
     }
