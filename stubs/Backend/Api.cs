@@ -183,6 +183,11 @@ sealed class Api(Data data)
     static Task Me(HttpContext context)
     {
         string token = context.Request.Headers["X-ZUMO-AUTH"].ToString();
+        if (!token.StartsWith("stub."))
+        {
+            context.Response.StatusCode = StatusCodes.Status401Unauthorized;
+            return Task.CompletedTask;
+        }
         var user = JsonNode.Parse(Base64Url.DecodeFromChars(token.AsSpan(5)))!;
         return Json(context, new[]
         {
