@@ -14,7 +14,7 @@ Directory.CreateDirectory(home);
 Environment.SetEnvironmentVariable("HOME", home);
 Console.WriteLine($"app data folder: {home}");
 
-int toastsShown = 0, intentsShown = 0, snackbarsShown = 0;
+int toastsShown = 0, intentsShown = 0, snackbarsShown = 0, hitsShown = 0, hubCallsShown = 0;
 var notificationsShown = new Dictionary<int, Notification>();
 Do(() => Host.Launch());
 Print();
@@ -195,6 +195,12 @@ void Print()
     foreach (var (id, n) in Host.Notifications.Where(n => notificationsShown.GetValueOrDefault(n.Key) != n.Value))
         Console.WriteLine($"notification {id}: {n.Title}: {n.Text.Trim().Replace("\n", "; ")}");
     notificationsShown = new Dictionary<int, Notification>(Host.Notifications);
+    foreach (var page in Android.Gms.Analytics.GoogleAnalytics.Hits.Skip(hitsShown))
+        Console.WriteLine($"analytics: {page}");
+    hitsShown = Android.Gms.Analytics.GoogleAnalytics.Hits.Count;
+    foreach (var call in WindowsAzure.Messaging.NotificationHub.Calls.Skip(hubCallsShown))
+        Console.WriteLine($"push hub: {call}");
+    hubCallsShown = WindowsAzure.Messaging.NotificationHub.Calls.Count;
 }
 
 // Each view with an id: its name, type, text or image, visibility, and a list's items.
@@ -211,9 +217,11 @@ static void PrintView(View view, int depth)
                 .Select(i => (i == tabs.SelectedTabPosition ? "*" : "") + tabs.GetTabAt(i).Text)),
             TextView t => $" \"{t.Text}\"",
             ImageView i => $" {i.Drawable}",
+            Android.Support.V4.Widget.DrawerLayout d => d.IsDrawerOpen(d.GetChildAt(d.ChildCount - 1)) ? " drawer open" : " drawer closed",
             _ => ""
         };
-        var state = (view.Visibility == ViewStates.Visible ? "" : " " + view.Visibility.ToString().ToLower()) + (view.Enabled ? "" : " not-enabled");
+        var state = (view.Visibility == ViewStates.Visible ? "" : " " + view.Visibility.ToString().ToLower()) + (view.Enabled ? "" : " not-enabled")
+            + (view.TranslationY != 0 ? $" moved {view.TranslationY}" : "");
         Console.WriteLine($"{new string(' ', depth * 2)}{Host.IdName(view.Id)}: {view.GetType().Name}{text}{state}");
         depth++;
     }
