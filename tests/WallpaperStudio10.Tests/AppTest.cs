@@ -37,8 +37,12 @@ namespace WallpaperStudio10.Tests
             // .NET on Linux puts MyDocuments at $XDG_DOCUMENTS_DIR, else $HOME/Documents if it exists, else "".
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Home);
             Host.Reset();
-            typeof(App).GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ForgetViewModel();
         }
+
+        /// <summary>The next use of App.ViewModel makes a new one, as a fresh start of the app would.</summary>
+        protected static void ForgetViewModel() =>
+            typeof(App).GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
         public void Dispose()
         {
@@ -49,6 +53,9 @@ namespace WallpaperStudio10.Tests
         protected static T Find<T>(int id) where T : View => Host.Find<T>(id);
 
         protected static string Text(int id) => Find<TextView>(id).Text;
+
+        /// <summary>The ids of the wallpapers a list shows.</summary>
+        protected static int[] Ids(int listId) => Host.Items(Find<AdapterView>(listId)).Cast<WallpaperStudio10.ViewModels.WallpaperData>().Select(w => w.Id).ToArray();
 
         /// <summary>Launches MainActivity and, for a position above 1, picks that drawer entry.</summary>
         protected static void Open(int drawerPosition)

@@ -6,15 +6,12 @@ using Android.Graphics.Drawables;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using WallpaperStudio10.ViewModels;
 using Xunit;
 
 namespace WallpaperStudio10.Tests
 {
     public class BrowseTests : AppTest
     {
-        static int[] Ids(int gridId) => Host.Items(Find<GridView>(gridId)).Cast<WallpaperData>().Select(w => w.Id).ToArray();
-
         // The newest wallpaper (11, "Neon Lines" by Anna Berg, purple and blue) from the latest strip.
         static void OpenNewestDetail()
         {

@@ -1,5 +1,4 @@
 using System.Buffers.Binary;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.Support.V7.Widget;
@@ -18,8 +17,6 @@ namespace WallpaperStudio10.Tests
             Resource.Id.homeTodayPopularGridView, Resource.Id.homeWeekPopularGridView,
             Resource.Id.homeMonthPopularGridView, Resource.Id.homeAllPopularGridView
         };
-
-        static int[] Ids(int listId) => Host.Items(Find<AdapterView>(listId)).Cast<WallpaperData>().Select(w => w.Id).ToArray();
 
         // Launches Home and taps the wallpaper in the first grid that shows it.
         static void OpenDetail(int id)
@@ -139,7 +136,7 @@ namespace WallpaperStudio10.Tests
             OpenDetail(6);
             Host.Tap(Find<ImageView>(Resource.Id.favoriteButton));
             Host.Reset();
-            typeof(App).GetField("viewModel", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ForgetViewModel();
 
             OpenDetail(6);
 

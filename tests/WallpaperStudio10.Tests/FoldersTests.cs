@@ -28,8 +28,6 @@ namespace WallpaperStudio10.Tests
             return App.ViewModel.LatestWallpaperGroupMainPage.Wallpapers[position];
         }
 
-        static int[] Ids(int gridId) => Host.Items(Find<GridView>(gridId)).Cast<WallpaperData>().Select(w => w.Id).ToArray();
-
         static string FolderText(int position, int id) => Find<GridView>(Resource.Id.folders_gridview).GetChildAt(position).FindViewById<TextView>(id).Text;
 
         [Fact]

@@ -2,15 +2,12 @@ using Android.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using WallpaperStudio10.ViewModels;
 using Xunit;
 
 namespace WallpaperStudio10.Tests
 {
     public class HomeTests : AppTest
     {
-        static int[] Ids(int gridId) => Host.Items(Find<GridView>(gridId)).Cast<WallpaperData>().Select(w => w.Id).ToArray();
-
         [Fact]
         public void Home_FillsLatestStripAndGridsSizedByRows()
         {
