@@ -29,16 +29,11 @@ namespace Android.Support.V4.App
 
     public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
     {
-        readonly FragmentManager manager;
-
-        protected FragmentPagerAdapter(FragmentManager fm)
+        protected FragmentPagerAdapter(FragmentManager fm) : base(fm)
         {
-            manager = fm;
         }
 
         public abstract Fragment GetItem(int position);
-
-        internal override Android.App.FragmentManager PageManager => manager;
 
         internal override Android.App.Fragment PageFragment(int position) => GetItem(position);
     }
@@ -96,16 +91,11 @@ namespace Android.Support.V13.App
     // Pages of Android.App fragments, added through the given (usually child) fragment manager.
     public abstract class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
     {
-        readonly Android.App.FragmentManager manager;
-
-        protected FragmentPagerAdapter(Android.App.FragmentManager fm)
+        protected FragmentPagerAdapter(Android.App.FragmentManager fm) : base(fm)
         {
-            manager = fm;
         }
 
         public abstract Android.App.Fragment GetItem(int position);
-
-        internal override Android.App.FragmentManager PageManager => manager;
 
         internal override Android.App.Fragment PageFragment(int position) => GetItem(position);
     }
@@ -131,13 +121,19 @@ namespace Android.Support.V4.View
 {
     public abstract class PagerAdapter : Java.Lang.Object
     {
+        // A fragment pager adapter's pages are fragments added through this manager.
+        private protected PagerAdapter(Android.App.FragmentManager pageManager)
+        {
+            PageManager = pageManager;
+        }
+
         public abstract int Count { get; }
 
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
 
-        internal virtual Android.App.FragmentManager PageManager => null;
+        internal Android.App.FragmentManager PageManager { get; }
 
-        internal virtual Android.App.Fragment PageFragment(int position) => null;
+        internal abstract Android.App.Fragment PageFragment(int position);
     }
 
     public static class MenuItemCompat
@@ -169,7 +165,7 @@ namespace Android.Support.V4.View
             {
                 adapter = value;
                 CurrentItem = 0;
-                if (adapter?.PageManager != null)
+                if (adapter != null)
                     for (int i = 0; i < adapter.Count; i++)
                         adapter.PageManager.Add(adapter.PageFragment(i), this, Id);
                 AdapterChanged?.Invoke();

@@ -174,19 +174,18 @@ namespace Android.App
         internal void Enqueue(FragmentTransaction transaction)
         {
             pending.Add(transaction);
-            SyncContext.Main.Post(() => ExecutePending());
+            SyncContext.Main.Post(ExecutePending);
         }
 
-        internal bool ExecutePending()
+        internal void ExecutePending()
         {
             if (pending.Count == 0)
-                return false;
+                return;
             var run = pending.ToList();
             pending.Clear();
             foreach (var transaction in run)
                 transaction.Execute();
             Activity?.InvalidateOptionsMenu();
-            return true;
         }
 
         internal ViewGroup FindContainer(int id)
@@ -274,21 +273,9 @@ namespace Android.App
             this.manager = manager;
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment)
-        {
-            ops.Add(() => manager.Add(fragment, null, containerViewId));
-            return this;
-        }
-
         public FragmentTransaction Replace(int containerViewId, Fragment fragment)
         {
             ops.Add(() => manager.ReplaceIn(containerViewId, fragment));
-            return this;
-        }
-
-        public FragmentTransaction Remove(Fragment fragment)
-        {
-            ops.Add(() => manager.Remove(fragment));
             return this;
         }
 
