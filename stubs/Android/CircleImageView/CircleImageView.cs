@@ -1,6 +1,5 @@
 // Stand-in for Refractored.Controls.CircleImageView: an ImageView drawn as a circle.
 using Android.Content;
-using Android.Util;
 using Android.Widget;
 
 namespace Refractored.Controls
@@ -8,10 +7,6 @@ namespace Refractored.Controls
     public class CircleImageView : ImageView
     {
         public CircleImageView(Context context) : base(context)
-        {
-        }
-
-        public CircleImageView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }

@@ -5,7 +5,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
-using Android.Util;
 using Android.Views;
 
 namespace Android.Support.V4.App
@@ -152,10 +151,6 @@ namespace Android.Support.V4.View
         {
         }
 
-        public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         public int CurrentItem { get; private set; }
 
         public PagerAdapter Adapter
@@ -206,10 +201,6 @@ namespace Android.Support.V4.Widget
         readonly HashSet<Android.Views.View> open = new HashSet<Android.Views.View>();
 
         public DrawerLayout(Context context) : base(context)
-        {
-        }
-
-        public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 

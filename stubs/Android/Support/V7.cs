@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.Res;
 using Android.Support.V4.View;
 using Android.Support.V4.Widget;
-using Android.Util;
 using Android.Views;
 
 namespace Android.Support.V7.App
@@ -87,10 +86,6 @@ namespace Android.Support.V7.Widget
         {
         }
 
-        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         public string Title { get; set; }
     }
 
@@ -102,10 +97,6 @@ namespace Android.Support.V7.Widget
         readonly List<ViewHolder> holders = new List<ViewHolder>();
 
         public RecyclerView(Context context) : base(context)
-        {
-        }
-
-        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
@@ -195,10 +186,6 @@ namespace Android.Support.V7.Widget
         {
         }
 
-        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
 
         public void SetQuery(string query, bool submit)
@@ -238,10 +225,6 @@ namespace Android.Support.Design.Widget
         ViewPager pager;
 
         public TabLayout(Context context) : base(context)
-        {
-        }
-
-        public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 

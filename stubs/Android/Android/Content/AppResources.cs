@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Android.Runtime;
 
@@ -64,6 +65,9 @@ namespace Android.Content
                 throw new Android.Content.Res.Resources.NotFoundException($"No resource @{kind}/{name} in {ResourceType.FullName}.");
             return id;
         }
+
+        // The id that an android:id value (@+id/name or @id/name) names.
+        internal static int IdReference(string value) => RequiredId("id", Regex.Replace(value, "^@\\+?id/", ""));
 
         // The name of resource id in the given kind (layout, menu, xml, id...), or null.
         internal static string Name(string kind, int id)

@@ -8,7 +8,6 @@ namespace Android.Util
 {
     public interface IAttributeSet : Android.Runtime.IJavaObject
     {
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
     public class DisplayMetrics : Java.Lang.Object

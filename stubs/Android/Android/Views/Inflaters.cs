@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Util;
@@ -41,14 +40,9 @@ namespace Android.Views
             return view;
         }
 
+        // Handed to a view class that takes attributes (the app's own); the inflater applies them itself.
         sealed class Attributes : Java.Lang.Object, IAttributeSet
         {
-            readonly XElement element;
-
-            internal Attributes(XElement element) { this.element = element; }
-
-            public string GetAttributeValue(string namespaceUri, string name) =>
-                (string)element.Attribute(XNamespace.Get(namespaceUri ?? "") + name);
         }
 
         View Create(XElement element, ViewGroup parent)
@@ -59,14 +53,14 @@ namespace Android.Views
                 throw new InflateException($"Binary XML file: Error inflating class {tag}");
             var withAttrs = type.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
             var view = withAttrs != null
-                ? (View)withAttrs.Invoke(new object[] { context, new Attributes(element) })
+                ? (View)withAttrs.Invoke(new object[] { context, new Attributes() })
                 : (View)Activator.CreateInstance(type, context);
 
             string A(string name) => (string)element.Attribute(AppResources.AndroidNs + name);
 
             var id = A("id");
             if (id != null)
-                view.Id = AppResources.RequiredId("id", Regex.Replace(id, "^@\\+?id/", ""));
+                view.Id = AppResources.IdReference(id);
             view.LayoutParameters = new ViewGroup.LayoutParams(Size(A("layout_width")), Size(A("layout_height")));
             switch (A("visibility"))
             {
@@ -107,7 +101,7 @@ namespace Android.Views
             {
                 string A(XNamespace ns, string name) => (string)element.Attribute(ns + name);
                 var id = A(AppResources.AndroidNs, "id");
-                int itemId = id == null ? 0 : AppResources.RequiredId("id", Regex.Replace(id, "^@\\+?id/", ""));
+                int itemId = id == null ? 0 : AppResources.IdReference(id);
                 int.TryParse(A(AppResources.AndroidNs, "orderInCategory"), out int order);
                 var item = (MenuItem)menu.Add(0, itemId, order, AppResources.Text(A(AppResources.AndroidNs, "title")));
                 var viewClass = A(AppResources.AppNs, "actionViewClass");

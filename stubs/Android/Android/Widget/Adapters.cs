@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 
 namespace Android.Widget
@@ -87,10 +86,6 @@ namespace Android.Widget
         IAdapter adapter;
 
         protected AdapterView(Context context) : base(context)
-        {
-        }
-
-        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
@@ -178,10 +173,6 @@ namespace Android.Widget
         {
         }
 
-        protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         public T Adapter
         {
             get => (T)RawAdapter;
@@ -194,10 +185,6 @@ namespace Android.Widget
         public GridView(Context context) : base(context)
         {
         }
-
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     // A new non-empty adapter selects position 0; ItemSelected is posted to the looper once the
@@ -208,10 +195,6 @@ namespace Android.Widget
         bool checkPosted;
 
         public Spinner(Context context) : base(context)
-        {
-        }
-
-        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 

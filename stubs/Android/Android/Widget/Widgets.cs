@@ -24,10 +24,6 @@ namespace Android.Widget
         {
         }
 
-        public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         // Every set raises TextChanged, as a TextWatcher sees setText.
         public string Text
         {
@@ -67,19 +63,11 @@ namespace Android.Widget
         public EditText(Context context) : base(context)
         {
         }
-
-        public EditText(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     public class Button : TextView
     {
         public Button(Context context) : base(context)
-        {
-        }
-
-        public Button(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }
@@ -89,10 +77,6 @@ namespace Android.Widget
         bool isChecked;
 
         protected CompoundButton(Context context) : base(context)
-        {
-        }
-
-        protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
@@ -126,19 +110,11 @@ namespace Android.Widget
         public Switch(Context context) : base(context)
         {
         }
-
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     public class ImageView : View
     {
         public ImageView(Context context) : base(context)
-        {
-        }
-
-        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 
@@ -174,19 +150,11 @@ namespace Android.Widget
         public ImageButton(Context context) : base(context)
         {
         }
-
-        public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
     }
 
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context)
-        {
-        }
-
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }
@@ -208,10 +176,6 @@ namespace Android.Widget
         {
         }
 
-        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-        {
-        }
-
         public Orientation Orientation { get; set; }
 
         internal override bool StacksVertically => Orientation == Orientation.Vertical;
@@ -220,10 +184,6 @@ namespace Android.Widget
     public class RelativeLayout : ViewGroup
     {
         public RelativeLayout(Context context) : base(context)
-        {
-        }
-
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
     }
