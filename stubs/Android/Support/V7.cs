@@ -102,11 +102,7 @@ namespace Android.Support.V7.Widget
 
         public void SetAdapter(Adapter value)
         {
-            if (adapter != null)
-                adapter.Recycler = null;
             adapter = value;
-            if (adapter != null)
-                adapter.Recycler = this;
             Rebuild();
         }
 
@@ -116,7 +112,7 @@ namespace Android.Support.V7.Widget
 
         public ViewHolder FindViewHolderForAdapterPosition(int position) => holders.FirstOrDefault(h => h.AdapterPosition == position);
 
-        internal void Rebuild()
+        void Rebuild()
         {
             foreach (var holder in holders)
                 holder.AdapterPosition = -1;
@@ -137,8 +133,6 @@ namespace Android.Support.V7.Widget
 
         public abstract class Adapter : Java.Lang.Object
         {
-            internal RecyclerView Recycler { get; set; }
-
             public abstract int ItemCount { get; }
 
             public abstract ViewHolder OnCreateViewHolder(Android.Views.ViewGroup parent, int viewType);
@@ -146,8 +140,6 @@ namespace Android.Support.V7.Widget
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
 
             public virtual int GetItemViewType(int position) => 0;
-
-            public void NotifyDataSetChanged() => Recycler?.Rebuild();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

@@ -95,7 +95,6 @@ namespace Android.Content
         // The activity, service or receiver class an explicit intent names.
         internal Type ComponentType { get; set; }
 
-
         public string Action { get; set; }
 
         public Android.Net.Uri Data { get; set; }
@@ -103,8 +102,6 @@ namespace Android.Content
         public string Type { get; set; }
 
         public ActivityFlags Flags { get; set; }
-
-        public ICollection<string> Categories => categories.Count == 0 ? null : categories;
 
         public Bundle Extras => extras == null ? null : new Bundle(extras);
 
@@ -162,8 +159,6 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
 
         public Intent PutExtra(string name, int value) => Put(name, value);
-
-        public Intent PutExtra(string name, bool value) => Put(name, value);
 
         public Intent PutExtra(string name, string[] value) => Put(name, value);
 

@@ -27,8 +27,6 @@ namespace Android.Widget
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
-        internal event Action Changed;
-
         public abstract int Count { get; }
 
         public abstract Java.Lang.Object GetItem(int position);
@@ -36,8 +34,6 @@ namespace Android.Widget
         public abstract long GetItemId(int position);
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-        public void NotifyDataSetChanged() => Changed?.Invoke();
 
         // The .NET item at a position, for the host to read.
         internal virtual object ItemAt(int position) => Java.Lang.Object.Unwrap(GetItem(position));
@@ -100,11 +96,7 @@ namespace Android.Widget
             get => adapter;
             set
             {
-                if (adapter is BaseAdapter oldBase)
-                    oldBase.Changed -= Rebuild;
                 adapter = value;
-                if (adapter is BaseAdapter newBase)
-                    newBase.Changed += Rebuild;
                 Rebuild();
                 OnAdapterChanged();
             }
