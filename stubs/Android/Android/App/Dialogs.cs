@@ -65,8 +65,6 @@ namespace Android.App
 
         public Button GetButton(int whichButton) => buttons.GetValueOrDefault((DialogButtonType)whichButton);
 
-        public T FindViewById<T>(int id) where T : View => View?.FindViewById<T>(id);
-
         public class Builder : Java.Lang.Object
         {
             readonly AlertDialog dialog;
@@ -181,8 +179,6 @@ namespace Android.App
         internal static readonly NotificationManager Instance = new NotificationManager();
 
         public void Notify(int id, Notification notification) => Host.Notifications[id] = notification;
-
-        public void Cancel(int id) => Host.Notifications.Remove(id);
     }
 
     public class Notification : Java.Lang.Object
@@ -203,22 +199,19 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
-        UpdateCurrent = 134217728,
     }
 
     public sealed class PendingIntent : Java.Lang.Object
     {
-        readonly Context context;
         readonly Intent intent;
 
-        PendingIntent(Context context, Intent intent)
+        PendingIntent(Intent intent)
         {
-            this.context = context;
             this.intent = intent;
         }
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new PendingIntent(context, intent);
+            new PendingIntent(intent);
 
         // Starts the activity the intent names, in a new task as the system does for a notification.
         public void Send()
@@ -228,7 +221,5 @@ namespace Android.App
                 start.PutExtras(intent.Extras);
             Application.Context.StartActivity(start);
         }
-
-        public override string ToString() => "PendingIntent{" + intent + "}";
     }
 }

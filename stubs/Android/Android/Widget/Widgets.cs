@@ -124,22 +124,14 @@ namespace Android.Widget
         // The Glide request that last targeted this view; older ones no longer set the image.
         internal object PendingRequest { get; set; }
 
-        public void SetImageResource(int resId)
-        {
-            PendingRequest = null;
-            Drawable = Drawable.FromResource(resId);
-        }
+        public void SetImageResource(int resId) => SetImageDrawable(Drawable.FromResource(resId));
+
+        public void SetImageBitmap(Android.Graphics.Bitmap bm) => SetImageDrawable(new BitmapDrawable(bm));
 
         public void SetImageDrawable(Drawable drawable)
         {
             PendingRequest = null;
             Drawable = drawable;
-        }
-
-        public void SetImageBitmap(Android.Graphics.Bitmap bm)
-        {
-            PendingRequest = null;
-            Drawable = new BitmapDrawable(bm);
         }
 
         internal void ShowPlaceholder(Drawable drawable) => Drawable = drawable;
