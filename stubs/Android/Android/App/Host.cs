@@ -175,9 +175,7 @@ namespace Android.App
                 var activity = NewActivity(old.GetType(), old.Intent);
                 activity.PendingRequestCode = old.PendingRequestCode;
                 stack[stack.IndexOf(old)] = activity;
-                activity.PerformCreate(state);
-                activity.PerformStart();
-                activity.PerformResume();
+                Show(activity, state);
             });
         }
 
@@ -383,11 +381,17 @@ namespace Android.App
                 previous.PerformPause();
             var activity = NewActivity(intent.ComponentType, intent);
             stack.Add(activity);
-            activity.PerformCreate(null);
-            activity.PerformStart();
-            activity.PerformResume();
+            Show(activity, null);
             if (previous?.State == 2)
                 previous.PerformStop();
+        }
+
+        // Takes a new activity from created to resumed, with the state it was saved with, if any.
+        static void Show(Activity activity, Bundle savedInstanceState)
+        {
+            activity.PerformCreate(savedInstanceState);
+            activity.PerformStart();
+            activity.PerformResume();
         }
 
         internal static void Finish(Activity activity)
