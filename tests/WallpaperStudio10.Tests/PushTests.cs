@@ -1,6 +1,6 @@
 using Android.App;
 using Android.Content;
-using Android.Preferences;
+using Android.Widget;
 using Gcm.Client;
 using WindowsAzure.Messaging;
 using Xunit;
@@ -21,17 +21,19 @@ namespace WallpaperStudio10.Tests
         }
 
         [Fact]
-        public void Start_WithPushOff_Unregisters()
+        public void PushSwitchedOff_StaysOffAfterARestart()
         {
-            Host.Launch();
-            string id = NotificationHub.Registrations.Single();
-            Host.Back();
-            PreferenceManager.GetDefaultSharedPreferences(Application.Context).Edit().PutBoolean("IsPushOnBool", false).Apply();
+            Open(8);
+            Host.SetChecked(Find<Switch>(Resource.Id.switchIsPushOn), false);
 
-            Host.Launch();
+            // A new process with the same data folder: the preferences are read back from their file.
+            Host.Reset();
+            ForgetViewModel();
+            Open(8);
 
             Assert.Empty(NotificationHub.Registrations);
-            Assert.Equal("Unregister " + id, NotificationHub.Calls.Last());
+            Assert.DoesNotContain(NotificationHub.Calls, call => call.StartsWith("Register"));
+            Assert.False(Find<Switch>(Resource.Id.switchIsPushOn).Checked);
         }
 
         [Theory]

@@ -99,7 +99,7 @@ namespace Android.App
                 Refused.Clear();
                 ContextMenu = null;
                 contextMenuActivity = null;
-                PreferenceManager.Default.Values.Clear();
+                PreferenceManager.Default.Forget();
                 Android.Gms.Analytics.GoogleAnalytics.Hits.Clear();
                 WindowsAzure.Messaging.NotificationHub.Registrations.Clear();
                 WindowsAzure.Messaging.NotificationHub.Calls.Clear();

@@ -1,7 +1,9 @@
 // Stand-in for Android.Content: Context, Intent, BroadcastReceiver, shared preferences and dialog types.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -219,19 +221,29 @@ namespace Android.Content
         void Apply();
     }
 
-    // Preferences kept in memory for the life of the host (cleared by Host.Reset).
+    // Default shared preferences: one file in the app's data folder ($HOME/shared_prefs, where Android keeps
+    // them), read when first used and written when an editor applies; Host.Reset forgets what was read.
     internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
-        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+        Dictionary<string, bool> values;
 
-        public bool GetBoolean(string key, bool defValue) => Values.GetValueOrDefault(key) is bool b ? b : defValue;
+        static string FilePath => Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile),
+            "shared_prefs", AppResources.PackageName + "_preferences.xml");
+
+        Dictionary<string, bool> Values => values ??= File.Exists(FilePath)
+            ? XDocument.Load(FilePath).Root.Elements("boolean").ToDictionary(e => (string)e.Attribute("name"), e => (bool)e.Attribute("value"))
+            : new Dictionary<string, bool>();
+
+        internal void Forget() => values = null;
+
+        public bool GetBoolean(string key, bool defValue) => Values.TryGetValue(key, out bool b) ? b : defValue;
 
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
         {
             readonly SharedPreferences owner;
-            readonly Dictionary<string, object> changes = new Dictionary<string, object>();
+            readonly Dictionary<string, bool> changes = new Dictionary<string, bool>();
 
             internal Editor(SharedPreferences owner) { this.owner = owner; }
 
@@ -246,6 +258,9 @@ namespace Android.Content
                 foreach (var pair in changes)
                     owner.Values[pair.Key] = pair.Value;
                 changes.Clear();
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                new XElement("map", owner.Values.Select(p => new XElement("boolean", new XAttribute("name", p.Key), new XAttribute("value", p.Value))))
+                    .Save(FilePath);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Android.Preferences: default shared preferences in memory, and PreferenceFragment built
+// Stand-in for Android.Preferences: default shared preferences, and PreferenceFragment built
 // from the app's xml/ preference screens.
 using System.Collections.Generic;
 using System.Linq;
