@@ -275,7 +275,7 @@ namespace WallpaperStudio10
             var layoutParams = _recyclerView.LayoutParameters;
             // The height is the width divided by 1.777..., which is the width times 9/16. A 1080
             // pixel wide screen gives 607.5, and the cast truncates it to 607.
-            double x = Resources.DisplayMetrics.WidthPixels / 1.7777777777777777777777777777;
+            double x = Android.App.Application.Context.Resources.DisplayMetrics.WidthPixels / 1.7777777777777777777777777777;
             layoutParams.Height = (int)x;
             _recyclerView.LayoutParameters = layoutParams;
 

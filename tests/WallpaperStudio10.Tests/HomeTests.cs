@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
@@ -32,6 +33,28 @@ namespace WallpaperStudio10.Tests
                 Assert.Equal(303 * ((ids.Length + 1) / 2), Find<GridView>(grid).LayoutParameters.Height);
             }
         }
+
+        [Fact]
+        public void Home_LeftBeforeItsDataArrives_NextScreenStays()
+        {
+            // Favorites is picked as soon as Home is shown, while Home's data is still on its way.
+            Host.Run(() =>
+            {
+                Application.Context.StartActivity(new Intent(Application.Context, typeof(MainActivity)));
+                PickFavoritesOnceHomeShows();
+            });
+
+            Assert.Equal("Favorites", Host.Title);
+            Assert.NotNull(Host.Content.FindViewById(Resource.Id.FavGridView));
+        }
+
+        static void PickFavoritesOnceHomeShows() => SynchronizationContext.Current.Post(_ =>
+        {
+            if (Host.Content?.FindViewById(Resource.Id.homeMainPanel) == null)
+                PickFavoritesOnceHomeShows();
+            else
+                Find<RecyclerView>(Resource.Id.mainNavigationLinks).FindViewHolderForAdapterPosition(4).ItemView.PerformClick();
+        }, null);
 
         [Theory]
         [InlineData(Resource.Id.homeLatestShowAll, "Latest wallpapers", "11,10,9,8,7,6,5,4,3,2,1")]

@@ -32,7 +32,8 @@ namespace Android.App
 
         public Bundle Arguments { get; set; }
 
-        public Resources Resources => (Activity ?? Application.Context).Resources;
+        // As on Android, a fragment that is not attached to an activity has no resources.
+        public Resources Resources => (Activity ?? throw new InvalidOperationException($"Fragment {GetType().Name} not attached to Activity")).Resources;
 
         public FragmentManager FragmentManager => Manager;
 
