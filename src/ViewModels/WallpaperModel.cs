@@ -412,6 +412,17 @@ namespace WallpaperStudio10.ViewModels
                     wd.IsInFavorite = isInFavorite;
                 }
             }
+
+            foreach (WallpaperGroup group in new[] { App.ViewModel.PromotedWallpaperGroupMainPage, App.ViewModel.LatestWallpaperGroup, App.ViewModel.SelectedPublisherWallpapers, App.ViewModel.SearchWallpapers, App.ViewModel.ColorWallpapers })
+            {
+                foreach (WallpaperData wd in group.Wallpapers.ToList())
+                {
+                    if (wd.Id == selectedWallpaperId)
+                    {
+                        wd.IsInFavorite = isInFavorite;
+                    }
+                }
+            }
         }
 
         //******************************************************************************

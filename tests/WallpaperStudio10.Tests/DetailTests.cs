@@ -131,6 +131,25 @@ namespace WallpaperStudio10.Tests
         }
 
         [Fact]
+        public void Favorite_RemovedFromColourList_IsUnmarkedInSearchList()
+        {
+            Host.Launch();
+            Host.SubmitSearch("desert");
+            Host.TapItem(Find<GridView>(Resource.Id.grid_list_view), 0);
+            Host.Tap(Find<ImageView>(Resource.Id.favoriteButton));
+            Host.TapItem(Find<GridView>(Resource.Id.colorsGridView), 0);
+            Host.TapItem(Find<GridView>(Resource.Id.ColorListGridView), Array.IndexOf(Ids(Resource.Id.ColorListGridView), 6));
+            Host.Tap(Find<ImageView>(Resource.Id.favoriteButton));
+            Host.Back();
+            Host.Back();
+            Host.Back();
+
+            Host.TapItem(Find<GridView>(Resource.Id.grid_list_view), 0);
+
+            Assert.Equal("@drawable/button_star_hover", Find<ImageView>(Resource.Id.favoriteButton).Drawable.ToString());
+        }
+
+        [Fact]
         public void Favorite_IsMarkedInHomeGroupsLoadedOnNextLaunch()
         {
             OpenDetail(6);
