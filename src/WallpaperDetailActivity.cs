@@ -210,7 +210,6 @@ namespace WallpaperStudio10
             }
 
             if (CurrentDetailPackage.SimilarWallpapers == null) { return; }
-            if (CurrentDetailPackage.SimilarWallpapers.Wallpapers.Count == 0) { return; }
 
             //current wallpaper category
             foreach (WallpaperCategory category in App.ViewModel.WallpaperCategories.Categories)

@@ -69,6 +69,26 @@ namespace WallpaperStudio10.Tests
             Assert.Equal(-40f, Find<FrameLayout>(Resource.Id.imageFrame).TranslationY);
         }
 
+        [Fact]
+        public void Detail_WithoutSimilarWallpapers_ShowsPublisherColoursAndTags()
+        {
+            // Wallpaper 8, the only other abstract one, is off the list, so 11 has no similar wallpapers.
+            Host.Run(() => App.ViewModel.ActivateDeactivateWallpaper(8, 5)).GetAwaiter().GetResult();
+            try
+            {
+                OpenDetail(11);
+            }
+            finally
+            {
+                Host.Run(() => App.ViewModel.ActivateDeactivateWallpaper(8, 1)).GetAwaiter().GetResult();
+            }
+
+            Assert.Equal((ViewStates.Gone, ViewStates.Visible), (Find<ProgressBar>(Resource.Id.detailProgressBar).Visibility, Find<ScrollView>(Resource.Id.detailScrollView).Visibility));
+            Assert.Empty(Ids(Resource.Id.similarGridView));
+            Assert.Equal("Anna Berg", Text(Resource.Id.ProfileName));
+            Assert.Equal(new[] { "Neon", "Lights" }, Texts(Resource.Id.tagsGridView, Resource.Id.tagTextView));
+        }
+
         [Theory]
         [InlineData(6, "Anna Berg", "Gender: Female", "Age: 29", "Country: Sweden", "Web: annaberg.example")]
         [InlineData(8, "Pixel Fox", "Gender: Private", "Age: Private", "Country: Private", null)]
