@@ -1,9 +1,10 @@
 /*
  * Supplies the navigation drawer's RecyclerView. Position 0 is a profile header, and every later
  * position is a link taken from an ObservableCollection of NavLink. GetItemViewType picks the type
- * per position and also records it in holderId, which OnBindViewHolder then reads. Binding
- * therefore depends on the type having just been asked for the same position. Link holders report
- * taps through OnClick to the ItemClick event, and the header has no click handler.
+ * per position and also records it in holderId; OnBindViewHolder asks it for the position it binds
+ * and then reads holderId, as a holder may be bound without the type having just been asked for
+ * its position. Link holders report taps through OnClick to the ItemClick event, and the header
+ * has no click handler.
  */
 using System;
 using Android.App;
@@ -51,6 +52,7 @@ namespace WallpaperStudio10
         {
             // The header is filled with fixed text, a fixed drawable and a fixed panel colour,
             // none of them taken from mItems.
+            GetItemViewType(position);
             if (holderId == 1)
             {
                 var vh = holder as HeaderViewHolder;
