@@ -83,16 +83,25 @@ namespace WallpaperStudio10
     public class GenericViewPagerFragment : Android.Support.V4.App.Fragment
     {
         private Func<LayoutInflater, ViewGroup, Bundle, View> _view; 
+
+        // The system recreates a fragment through this constructor, without its delegate.
+        public GenericViewPagerFragment()
+        {
+        }
+
         public GenericViewPagerFragment(Func<LayoutInflater, ViewGroup, Bundle, View> view)
         {
             _view = view;
+            // A delegate can't be saved, so the instance is kept across configuration changes.
+            RetainInstance = true;
         }
 
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            // The returned view comes entirely from the delegate given to the constructor.
-            return _view(inflater, container, savedInstanceState);
+            // The returned view comes entirely from the delegate given to the constructor; a
+            // fragment restored after its process ended has none and shows no view.
+            return _view == null ? null : _view(inflater, container, savedInstanceState);
         }
     }
 }

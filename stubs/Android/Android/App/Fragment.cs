@@ -32,6 +32,9 @@ namespace Android.App
 
         public Bundle Arguments { get; set; }
 
+        // Kept across an activity's recreation on a device; the stand-in recreates no pager pages.
+        public bool RetainInstance { get; set; }
+
         // As on Android, a fragment that is not attached to an activity has no resources.
         public Resources Resources => (Activity ?? throw new InvalidOperationException($"Fragment {GetType().Name} not attached to Activity")).Resources;
 
