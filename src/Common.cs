@@ -61,8 +61,7 @@ namespace WallpaperStudio10
 
         /// <summary>
         /// Downloads the whole response into memory, then decodes it. Returns null for an empty
-        /// body or when the bytes don't decode as an image. Download errors aren't caught and reach
-        /// the caller through the task.
+        /// body, when the bytes don't decode as an image, or when the download fails.
         /// </summary>
         public async static Task<Android.Graphics.Bitmap> GetBitmapFromUrl(string url)
         {
@@ -70,7 +69,15 @@ namespace WallpaperStudio10
 
             using (var webClient = new WebClient())
             {
-                var imageBytes = await webClient.DownloadDataTaskAsync(url);
+                byte[] imageBytes;
+                try
+                {
+                    imageBytes = await webClient.DownloadDataTaskAsync(url);
+                }
+                catch (WebException)
+                {
+                    return null;
+                }
                 if (imageBytes != null && imageBytes.Length > 0)
                 {
                     imageBitmap = Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);

@@ -80,11 +80,12 @@ namespace WallpaperStudio10.Tests
         }
 
         [Fact]
-        public void GetBitmapFromUrl_ImageGivesBitmapOfItsSize_OtherBytesNull()
+        public void GetBitmapFromUrl_ImageGivesBitmapOfItsSize_OtherBytesAndFailedDownloadsNull()
         {
             var bitmap = Common.GetBitmapFromUrl("http://wallpapers.example/images/wallpapers/3.png").GetAwaiter().GetResult();
             Assert.Equal((160, 90), (bitmap.Width, bitmap.Height));
             Assert.Null(Common.GetBitmapFromUrl(Php + "gettags.php").GetAwaiter().GetResult());
+            Assert.Null(Common.GetBitmapFromUrl(Php + "missing.php").GetAwaiter().GetResult());
         }
 
         [Fact]
