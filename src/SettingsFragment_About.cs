@@ -17,7 +17,7 @@ namespace WallpaperStudio10
         {
 			var view = inflater.Inflate(Resource.Layout.Screen_Settings_About, container, false);
 
-			FragmentManager.BeginTransaction().Replace(Resource.Id.settingsLayout, new MyPreferenceFragment()).Commit();
+			ChildFragmentManager.BeginTransaction().Replace(Resource.Id.settingsLayout, new MyPreferenceFragment()).Commit();
 
 
 			return view;
