@@ -508,6 +508,7 @@ namespace WallpaperStudio10
             }
             catch
             {
+                Toast.MakeText(Android.App.Application.Context, "There was an error. Try again later.", ToastLength.Short).Show();
                 darkLoaderPanel.Visibility = ViewStates.Gone;
                 return;
             }
@@ -522,7 +523,7 @@ namespace WallpaperStudio10
             var filePath = System.IO.Path.Combine(wallpaperStudioDirectoryPath, SelectedWallpaper.Id + ".jpg");
             using (var stream = new FileStream(filePath, FileMode.Create))
             {
-                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
             }
 
             bitmap.Dispose();
@@ -580,6 +581,10 @@ namespace WallpaperStudio10
                 result = "error";
             }
             catch (HttpRequestException)
+            {
+                result = "error";
+            }
+            catch (TaskCanceledException)
             {
                 result = "error";
             }
@@ -698,7 +703,7 @@ namespace WallpaperStudio10
 
                 var filePath = System.IO.Path.Combine(wallpaperStudioDirectoryPath, SelectedWallpaper.Id + ".jpg");
                 var stream = new FileStream(filePath, FileMode.Create);
-                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
 
                 stream.Close();
 
@@ -754,7 +759,7 @@ namespace WallpaperStudio10
 
                 var filePath = System.IO.Path.Combine(wallpaperStudioDirectoryPath, SelectedWallpaper.Id + ".jpg");
                 var stream = new FileStream(filePath, FileMode.Create);
-                bitmap.Compress(Bitmap.CompressFormat.Png, 100, stream);
+                bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
 
                 stream.Close();
 

@@ -300,7 +300,6 @@ namespace WallpaperStudio10.ViewModels
                     text = streamReader.ReadToEnd();
                 }
                 _favoriteWallpapers.Wallpapers = JsonConvert.DeserializeObject<ObservableCollection<WallpaperData>>(text);
-                _favoriteWallpapers.Wallpapers = new ObservableCollection<WallpaperData>(_favoriteWallpapers.Wallpapers.Reverse());
             }
             catch (Exception ex)
             {
@@ -953,7 +952,7 @@ namespace WallpaperStudio10.ViewModels
         public async Task GetSearchWallpapers(string queryString)
         {
             _searchWallpapers = new WallpaperGroup();
-            var response = await Common.GetJsonAsync("http://wallpapers.example/php/wallpapers_w10/getwallpaperbysearch.php?platform=android&searchstring=" + queryString);
+            var response = await Common.GetJsonAsync("http://wallpapers.example/php/wallpapers_w10/getwallpaperbysearch.php?platform=android&searchstring=" + Uri.EscapeDataString(queryString));
 
             if (response == null) return;
 

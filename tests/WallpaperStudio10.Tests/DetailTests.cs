@@ -1,4 +1,3 @@
-using System.Buffers.Binary;
 using Android.App;
 using Android.Content;
 using Android.Support.V7.Widget;
@@ -32,11 +31,11 @@ namespace WallpaperStudio10.Tests
 
         static string Picture(int id) => Path.Combine(Host.StorageRoot, Android.OS.Environment.DirectoryPictures, "Wallpaper Studio 10", id + ".jpg");
 
-        static void AssertPng(string file, int width)
+        static void AssertJpeg(string file, int width)
         {
             var bytes = File.ReadAllBytes(file);
-            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, bytes[..4]);
-            Assert.Equal(width, BinaryPrimitives.ReadInt32BigEndian(bytes.AsSpan(16)));
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, bytes[..2]);
+            Assert.Equal(width, StbImageSharp.ImageInfo.FromStream(new MemoryStream(bytes)).Value.Width);
         }
 
         static string[] Texts(int gridId, int viewId)
@@ -227,7 +226,7 @@ namespace WallpaperStudio10.Tests
             Assert.False(File.Exists(Picture(6)));
             Host.TapSnackbarAction();
 
-            AssertPng(Picture(6), 160);
+            AssertJpeg(Picture(6), 160);
             Assert.Contains(Host.Broadcasts, i => i.Action == Intent.ActionMediaScannerScanFile && i.Data.Path == Picture(6));
             Assert.Equal("The wallpaper has been successfully saved.", Host.Toasts.Last());
             Assert.Equal(new[] { 6 }, KeptIds("history.txt"));
@@ -240,7 +239,7 @@ namespace WallpaperStudio10.Tests
 
             Host.ChooseOptionsItem(Resource.Id.detailSetMenuItem);
 
-            AssertPng(Picture(6), 160);
+            AssertJpeg(Picture(6), 160);
             var chooser = Host.SentIntents.Single();
             var inner = (Intent)chooser.GetParcelableExtra(Intent.ExtraIntent);
             Assert.Equal((Intent.ActionChooser, Intent.ActionAttachData, Picture(6)), (chooser.Action, inner.Action, inner.Data.Path));
@@ -258,7 +257,7 @@ namespace WallpaperStudio10.Tests
 
             Host.Tap(Find<ImageView>(Resource.Id.shareButton));
 
-            AssertPng(Picture(6), 64);
+            AssertJpeg(Picture(6), 64);
             var chooser = Host.SentIntents.Single();
             var inner = (Intent)chooser.GetParcelableExtra(Intent.ExtraIntent);
             Assert.Equal((Intent.ActionChooser, Intent.ActionSend), (chooser.Action, inner.Action));

@@ -47,10 +47,12 @@ namespace Android.Graphics
 
         public int Height { get; }
 
-        // The app saves PNG only.
         public bool Compress(CompressFormat format, int quality, Stream stream)
         {
-            new ImageWriter().WritePng(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+            if (format == CompressFormat.Jpeg)
+                new ImageWriter().WriteJpg(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
+            else
+                new ImageWriter().WritePng(Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
             return true;
         }
 
@@ -58,6 +60,8 @@ namespace Android.Graphics
 
         public sealed class CompressFormat : Java.Lang.Object
         {
+            public static readonly CompressFormat Jpeg = new CompressFormat();
+
             public static readonly CompressFormat Png = new CompressFormat();
         }
     }
