@@ -50,6 +50,11 @@ namespace WallpaperStudio10.Tests
             Directory.Delete(Home, true);
         }
 
+        // Starts the call on the looper and waits on the test thread for its Task.
+        protected static void Await(Func<Task> call) => Host.Run(call).GetAwaiter().GetResult();
+
+        protected static bool Await(Func<Task<bool>> call) => Host.Run(call).GetAwaiter().GetResult();
+
         protected static T Find<T>(int id) where T : View => Host.Find<T>(id);
 
         protected static string Text(int id) => Find<TextView>(id).Text;

@@ -72,14 +72,14 @@ namespace WallpaperStudio10.Tests
         public void Detail_WithoutSimilarWallpapers_ShowsPublisherColoursAndTags()
         {
             // Wallpaper 8, the only other abstract one, is off the list, so 11 has no similar wallpapers.
-            Host.Run(() => App.ViewModel.ActivateDeactivateWallpaper(8, 5)).GetAwaiter().GetResult();
+            Await(() => App.ViewModel.ActivateDeactivateWallpaper(8, 5));
             try
             {
                 OpenDetail(11);
             }
             finally
             {
-                Host.Run(() => App.ViewModel.ActivateDeactivateWallpaper(8, 1)).GetAwaiter().GetResult();
+                Await(() => App.ViewModel.ActivateDeactivateWallpaper(8, 1));
             }
 
             Assert.Equal((ViewStates.Gone, ViewStates.Visible), (Find<ProgressBar>(Resource.Id.detailProgressBar).Visibility, Find<ScrollView>(Resource.Id.detailScrollView).Visibility));

@@ -9,11 +9,6 @@ namespace WallpaperStudio10.Tests
     {
         static WallpaperModel Model => App.ViewModel;
 
-        // Starts the call on the looper and waits on the test thread for its Task.
-        static void Await(Func<Task> call) => Host.Run(call).GetAwaiter().GetResult();
-
-        static bool Await(Func<Task<bool>> call) => Host.Run(call).GetAwaiter().GetResult();
-
         [Fact]
         public void LikeWallpaper_RaisesRatingOnServerAndInCachedListsOnce()
         {
