@@ -248,12 +248,12 @@ namespace WallpaperStudio10.ViewModels
 
         //----------------- HistoryWallpapers y Methods
 
-        private WallpaperGroup _historyWallpeprs = new WallpaperGroup();
-        public WallpaperGroup HistoryWallpapers { get { return _historyWallpeprs; } }
+        private WallpaperGroup _historyWallpapers = new WallpaperGroup();
+        public WallpaperGroup HistoryWallpapers { get { return _historyWallpapers; } }
 
         public void GetHistoryWallpapers()
         {
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "history.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.HistoryKey);
 
             try
             {
@@ -262,19 +262,19 @@ namespace WallpaperStudio10.ViewModels
                 {
                     text = streamReader.ReadToEnd();
                 }
-                _historyWallpeprs.Wallpapers = JsonConvert.DeserializeObject<ObservableCollection<WallpaperData>>(text);
+                _historyWallpapers.Wallpapers = JsonConvert.DeserializeObject<ObservableCollection<WallpaperData>>(text);
             }
             catch (Exception ex)
             {
-                _historyWallpeprs.Wallpapers = new ObservableCollection<WallpaperData> { };
+                _historyWallpapers.Wallpapers = new ObservableCollection<WallpaperData> { };
             }
 
         }
 
         public void ClearHistory()
         {
-            _historyWallpeprs.Wallpapers.Clear();
-            Java.IO.File myFile = new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "history.txt"));
+            _historyWallpapers.Wallpapers.Clear();
+            Java.IO.File myFile = new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.HistoryKey));
             myFile.Delete();
         }
 
@@ -289,7 +289,7 @@ namespace WallpaperStudio10.ViewModels
         {
 
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "favorites.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FavKey);
 
             try
             {
@@ -341,7 +341,7 @@ namespace WallpaperStudio10.ViewModels
             }
 
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "favorites.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FavKey);
 
             if (FavoriteWallpapers.Wallpapers.Count == 0)
             {
@@ -434,7 +434,7 @@ namespace WallpaperStudio10.ViewModels
         public void GetFolders()
         {
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             string text;
             try
@@ -485,7 +485,7 @@ namespace WallpaperStudio10.ViewModels
 
             }
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             try
             {
@@ -509,7 +509,7 @@ namespace WallpaperStudio10.ViewModels
             _myFolders.Folders.Insert(0, new WallpaperFolder() { FolderName = FolderName, FolderWallpapers = emptyGroup.Wallpapers, WallpaperCount = 0 });
 
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             try
             {
@@ -542,7 +542,7 @@ namespace WallpaperStudio10.ViewModels
 
             }
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             try
             {
@@ -560,7 +560,7 @@ namespace WallpaperStudio10.ViewModels
 
         public void AddToHistory(WallpaperData wpData)
         {
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "history.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.HistoryKey);
 
             ObservableCollection<WallpaperData> historyCollection = new ObservableCollection<WallpaperData>();
             try
@@ -597,7 +597,7 @@ namespace WallpaperStudio10.ViewModels
                 return;
             }
 
-            this._historyWallpeprs.Wallpapers = historyCollection;
+            this._historyWallpapers.Wallpapers = historyCollection;
 
             try
             {
@@ -623,7 +623,7 @@ namespace WallpaperStudio10.ViewModels
                 }
             }
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             try
             {
@@ -649,7 +649,7 @@ namespace WallpaperStudio10.ViewModels
                 }
             }
 
-            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "myfolders.txt");
+            string localPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), Common.FolderKey);
 
             try
             {
@@ -1061,8 +1061,7 @@ namespace WallpaperStudio10.ViewModels
         {
             Random mRandom = new Random();
             var RandomNumber = mRandom.Next(0, SelectedGroup.Wallpapers.Count);
-            WallpaperData data = new WallpaperData();
-            data = SelectedGroup.Wallpapers[RandomNumber];
+            WallpaperData data = SelectedGroup.Wallpapers[RandomNumber];
             return data;
         }
 
