@@ -29,7 +29,6 @@ namespace WallpaperStudio10
         public static Android.App.Fragment NewInstance()
 		{
 			var frag = new CategoriesFragment();
-			var args = new Bundle();
 			return frag;
 		}
 

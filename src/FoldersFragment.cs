@@ -26,7 +26,6 @@ namespace WallpaperStudio10
         public static Fragment NewInstance()
         {
             var fragment = new FoldersFragment();
-            var args = new Bundle();
             return fragment;
         }
 

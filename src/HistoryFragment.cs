@@ -15,7 +15,6 @@ namespace WallpaperStudio10
         public static Fragment NewInstance()
         {
             var fragment = new HistoryFragment();
-            var args = new Bundle();
             return fragment;
         }
 

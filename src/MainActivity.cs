@@ -375,7 +375,7 @@ namespace WallpaperStudio10
                 if (currentFragment == 0)
                 {
                     //exit the app
-                    return base.OnKeyDown(keyCode, e); ;
+                    return base.OnKeyDown(keyCode, e);
                 }
 
                 SwitchFragment(1);

@@ -19,7 +19,6 @@ namespace WallpaperStudio10
 
 		public static Android.App.Fragment NewInstance(){
 			var frag = new SettingsFragment();
-			var args = new Bundle();
 			return frag;
 		}
 
@@ -27,7 +26,7 @@ namespace WallpaperStudio10
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View v = (View)inflater.Inflate(Resource.Layout.Layout_SettingsFragment, container, false);
+            View v = inflater.Inflate(Resource.Layout.Layout_SettingsFragment, container, false);
             ViewPager viewPager = v.FindViewById<ViewPager>(Resource.Id.view_pager);
             viewPager.Adapter = new BandFragmentAdapter(ChildFragmentManager);
 

@@ -17,7 +17,7 @@ namespace WallpaperStudio10
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
-			return base.OnCreateView(inflater, container, savedInstanceState); ;
+			return base.OnCreateView(inflater, container, savedInstanceState);
 		}		
 	}
 }

@@ -15,7 +15,6 @@ namespace WallpaperStudio10
 
 		public static Android.App.Fragment NewInstance(){
 			var frag = new TopPublishersFragment();
-			var args = new Bundle();
 			return frag;
 		}
 

@@ -105,8 +105,7 @@ namespace WallpaperStudio10
 
             LinearLayout filterTopLayout = FindViewById<LinearLayout>(Resource.Id.filterLayout);
 
-            double paddingHeight = detailImageHeight;
-            filterTopLayout.SetPadding(0, (int)paddingHeight, 0, 0);
+            filterTopLayout.SetPadding(0, (int)detailImageHeight, 0, 0);
 
             Glide.With(Android.App.Application.Context).Load(SelectedWallpaper.PhotoUrl).FitCenter().Placeholder(Resource.Drawable.WallpaperDefaultPicture).Into(detailImage);
 
@@ -502,9 +501,7 @@ namespace WallpaperStudio10
 
             try
             {
-                TaskCompletionSource<byte[]> tcs = new TaskCompletionSource<byte[]>();
-                tcs.SetResult(await webClient.DownloadDataTaskAsync(uri));
-                bytes = tcs.Task.Result;
+                bytes = await webClient.DownloadDataTaskAsync(uri);
             }
             catch
             {
@@ -611,7 +608,6 @@ namespace WallpaperStudio10
         private void SimilarGridView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             int position = e.Position;
-            App.ViewModel.CurrentDetailWallpaperGroup = new WallpaperGroup();
             App.ViewModel.CurrentDetailWallpaperGroup = CurrentDetailPackage.SimilarWallpapers;
             Intent detailActivity = new Intent(Android.App.Application.Context, typeof(WallpaperDetailActivity));
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.ComponentModel;
 
-using System.Collections.ObjectModel;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 
