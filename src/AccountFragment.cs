@@ -34,10 +34,8 @@ namespace WallpaperStudio10
 
         public static Fragment NewInstance()
         {
-            var frag1 = new AccountFragment();
-            var arguments = new Bundle();
-            
-            return frag1;
+            var frag = new AccountFragment();
+            return frag;
         }
         MobileServiceUser user;
 
@@ -102,7 +100,7 @@ namespace WallpaperStudio10
                 string result = await httpClient.GetStringAsync(uri);
                 // The endpoint answers with a JSON array and only its first entry is read; an
                 // empty array throws into the catch below.
-                var jarray = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AuthUserInfo>>(result)[0];
+                var userInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AuthUserInfo>>(result)[0];
             }
             catch (System.Exception)
             {

@@ -69,8 +69,8 @@ namespace WallpaperStudio10
         /// </summary>
         public static Android.App.Fragment NewInstance()
         {
-            var detailsFrag = new HomeFragment { Arguments = new Bundle() };
-            return detailsFrag;
+            var homeFrag = new HomeFragment { Arguments = new Bundle() };
+            return homeFrag;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -283,26 +283,26 @@ namespace WallpaperStudio10
 
 
 
-            var WallpaperAdapter1 = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[0]);
-            TodayPopularGridView.Adapter = WallpaperAdapter1;
+            var todayPopularAdapter = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[0]);
+            TodayPopularGridView.Adapter = todayPopularAdapter;
             // Each grid gets its adapter first and then this call with the same group's wallpaper
             // count and colNumber, so the count and the adapter must use the same MainGroups
             // index.
             Helper.GetListViewSize(this.TodayPopularGridView, App.ViewModel.MainWallpaperGroups.MainGroups[0].Wallpapers.Count, colNumber);
 
 
-            var WallpaperAdapter2 = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[1]);
-            WeekPopularGridView.Adapter = WallpaperAdapter2;
+            var weekPopularAdapter = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[1]);
+            WeekPopularGridView.Adapter = weekPopularAdapter;
             Helper.GetListViewSize(this.WeekPopularGridView, App.ViewModel.MainWallpaperGroups.MainGroups[1].Wallpapers.Count, colNumber);
 
 
-            var WallpaperAdapter3 = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[2]);
-            MonthPopularGridView.Adapter = WallpaperAdapter3;
+            var monthPopularAdapter = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[2]);
+            MonthPopularGridView.Adapter = monthPopularAdapter;
             Helper.GetListViewSize(this.MonthPopularGridView, App.ViewModel.MainWallpaperGroups.MainGroups[2].Wallpapers.Count, colNumber);
 
             AllPopularGridView.Adapter = null;
-            var WallpaperAdapter4 = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[3]);
-            AllPopularGridView.Adapter = WallpaperAdapter4;
+            var allPopularAdapter = new WallpaperAdapter(Android.App.Application.Context, App.ViewModel.MainWallpaperGroups.MainGroups[3]);
+            AllPopularGridView.Adapter = allPopularAdapter;
             Helper.GetListViewSize(this.AllPopularGridView, App.ViewModel.MainWallpaperGroups.MainGroups[3].Wallpapers.Count, colNumber);
 
             // Reached only after every await and binding; if a fetch throws, the panel stays
