@@ -31,7 +31,7 @@ namespace Android.Views
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = Create(AppResources.Load("layout", resource), root);
+            var view = Create(AppResources.Load("layout", resource));
             if (root != null && attachToRoot)
             {
                 root.AddView(view);
@@ -45,7 +45,7 @@ namespace Android.Views
         {
         }
 
-        View Create(XElement element, ViewGroup parent)
+        View Create(XElement element)
         {
             string tag = element.Name.LocalName;
             var type = AppResources.ViewType(tag);
@@ -75,7 +75,7 @@ namespace Android.Views
                 linear.Orientation = A("orientation") == "vertical" ? Android.Widget.Orientation.Vertical : Android.Widget.Orientation.Horizontal;
 
             foreach (var child in element.Elements())
-                ((ViewGroup)view).AddView(Create(child, (ViewGroup)view));
+                ((ViewGroup)view).AddView(Create(child));
             return view;
         }
 
