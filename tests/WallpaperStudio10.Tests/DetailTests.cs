@@ -212,7 +212,7 @@ namespace WallpaperStudio10.Tests
         }
 
         [Fact]
-        public void Save_AsksPermissionThenWritesPngScansAndAddsToHistory()
+        public void Save_AsksPermissionThenWritesJpegScansAndAddsToHistory()
         {
             OpenDetail(6);
             Host.DenyPermissions = true;

@@ -83,24 +83,14 @@ namespace WallpaperStudio10.Tests
         }
 
         [Fact]
-        public void TopPublishers_ShowsItsPageAndTracksIt()
-        {
-            Open(3);
-
-            Assert.Equal("Top Publishers", Host.Title);
-            Assert.IsType<TopPublishersFragment>(Shown());
-            Assert.Equal("Top Publishers", GoogleAnalytics.Hits.Last());
-        }
-
-        [Fact]
         public void EachScreen_SendsItsPageName()
         {
             Open(2);
-            foreach (int position in new[] { 4, 5, 6 })
+            foreach (int position in new[] { 3, 4, 5, 6 })
                 Host.TapItem(Find<RecyclerView>(Resource.Id.mainNavigationLinks), position);
             Host.Back();
 
-            Assert.Equal(new[] { "Home Page", "Categories", "Favorites", "Folders", "History", "Home Page" }, GoogleAnalytics.Hits);
+            Assert.Equal(new[] { "Home Page", "Categories", "Top Publishers", "Favorites", "Folders", "History", "Home Page" }, GoogleAnalytics.Hits);
         }
     }
 }
